@@ -3,5 +3,5 @@
 /// </summary>
 public enum ActionType
 {
-	Idle,Walk,Attack,Fall,Die,Slide,Jump,Float,None
+	Idle,Walk,Attack,Fall,Die,Slide,Jump,Float,DieLaser,DieFire,None
 }

@@ -49,6 +49,7 @@ public class Prop : MonoBehaviour {
     public bool restingAtStart = true;
 
     private bool floating = false;
+    public bool pooFloat = false;
     public float groundOffset = 0;
 
     private SpriteManager spriteManager;
@@ -136,13 +137,14 @@ public class Prop : MonoBehaviour {
             body.angularVelocity *= 1.0f - dt * 3;
             
             // Below y = -20 the prop is pushed up in proportion to its depth. At y = -22 the force
-            // is 2 * dt * 2500. It is also turned toward its nearest flat side.
+            // is 2 * dt * 2500 (2 * dt * 700 for a pooFloat prop, so it floats lower). It is also
+            // turned toward its nearest flat side.
             if (transform.position.y < -20) {
 
                 float deltaAngle = destAngle - transform.eulerAngles.z;
                 body.angularVelocity += new Vector3(0, 0, deltaAngle * dt * 0.04f);
 
-                body.AddForce(new Vector3(0.0f, -20.0f - transform.position.y, 0.0f) * dt * 2500.0f);
+                body.AddForce(new Vector3(0.0f, -20.0f - transform.position.y, 0.0f) * dt * (pooFloat ? 700.0f : 2500.0f));
             }
         }
 

@@ -89,7 +89,23 @@ public class Player : MonoBehaviour {
 	
 	void OnGUI () 
 	{
-		if(Map.showingFailScreen)
+		if(GUI.Button(new Rect(4, Screen.height - 68, 96, 96), styleButtonContent, styleButtonExit))
+		{
+			if(MainMenu.nameText != "" )
+			{
+				MainMenu.InsertScore(MainMenu.nameText, score);
+			}
+			// Time.timeScale is global and persists across level loads, so it is restored before
+			// leaving.
+			Time.timeScale = 1f;
+			Sound.PlaySound(SoundType.Explode, 0.2f);
+			Application.LoadLevel (0);
+		}
+		else if(GUI.Button(new Rect(Screen.width - 36, Screen.height - 36, 32, 32), styleButtonContent, styleButtonPause))
+		{
+			Pause ();
+		}
+		else if(Map.showingFailScreen)
 		{
 			//Finishing screen
 			Rect consoleRect = new Rect(0, -150, 800	, 800);

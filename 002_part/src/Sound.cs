@@ -54,8 +54,11 @@ public class Sound : MonoBehaviour
         // treats 1 as off, so a first run starts with sound on.
         PlayerPrefs.SetInt("soundon", 2);
         soundOn = true;
-        // Replays whatever type was last requested, which is still recorded while sound is off.
-        Sound.PlayMusic(levelMusicType);
+        // Replays whatever type was last requested, which is still recorded while sound is off; the
+        // record is cleared first so PlayMusic does not take that type as already playing.
+        MusicType type = levelMusicType;
+        levelMusicType = MusicType.None;
+        Sound.PlayMusic(type);
     }
 
     static public void SoundOff()
@@ -163,7 +166,7 @@ public class Sound : MonoBehaviour
         sound.unitSounds.pitch = pitch;
     }
 
-    static public void PlaySound(SoundType type, float v)
+    static public void PlaySound(SoundType type, float v = 1)
     {
         // A volume of 0 or less, or sound turned off, plays nothing.
         if (v > 0 && soundOn)

@@ -7,7 +7,7 @@ public enum ButtonType
     /// Values are implicit and count up from 0, so Unity serializes fields of these enums as those
     /// integers; reordering or inserting members shifts saved inspector choices.
     /// </summary>
-    AwesomeShip,
+    GodShip,
     MissileShip,
     BasicShip,
     GunShip,
