@@ -121,7 +121,8 @@ public static class Scenes
     }
 
     // What every room has: its own Sound, the Map, the sprite managers the classes find by name,
-    // the camera, the Player with its tooltip, and PlayerCharacter.
+    // the camera, the Player with its tooltip, PlayerCharacter, and a wall (ground layer) at each
+    // end, 8 units past the x +-80 where a room leads on, so a robot with no room there stops.
     static Map Frame(float startSide, int nextLevel, int prevLevel)
     {
         SoundObject();
@@ -145,6 +146,12 @@ public static class Scenes
         player.tooltipMaterial = tooltip.material = new Material("tooltipMaterial");
         Fill(player);
         CharacterObject("PlayerCharacter", new Vector3(0, -14, 0), false);
+        foreach (float side in new float[] { -1, 1 })
+        {
+            GameObject wall = Make("Wall", new Vector3(side * 93, 18, 0));
+            wall.layer = 9;
+            Box(wall, new Vector3(10, 120, 100), false);
+        }
         return map;
     }
 

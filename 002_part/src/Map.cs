@@ -119,6 +119,7 @@ public class Map : MonoBehaviour
         // instance and the lists must be set here, before other objects' Start, because characters
         // and props register in their own startup through AddCharacter and AddProp.
         instance = this;
+        levelNum = Application.loadedLevel;
         failed = false;
         showingFailScreen = false;
         

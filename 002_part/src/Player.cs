@@ -83,6 +83,7 @@ public class Player : MonoBehaviour {
 		}
 		
 		score = 0;
+		canUseElevator = false;
 		CheckIfButtonsAreEnabled();
 		Sound.PlaySound(SoundType.Sexy, 0.1f);
 	}
