@@ -44,7 +44,6 @@ public static class Scenes
 
         GameObject lamp = Make("PlateLamp", new Vector3(-38, 10, 0));
         lamp.AddComponent<Trap>();
-        lamp.active = false;
         Trap plate = Make("PressurePlate", new Vector3(-38, -22, 0)).AddComponent<Trap>();
         plate.isButton = true;
         plate.buttonSwitchOn = true;
@@ -55,12 +54,14 @@ public static class Scenes
 
         Enemy robot = CharacterObject("Robot1", new Vector3(5, -14, 0), true).gameObject.AddComponent<Enemy>();
         robot.movementRadius = 15;
+        robot.resetPosition = true;
 
         PropObject("Crate", new Vector3(55, -18, 15));
 
         GameObject turretObject = Make("Turret", new Vector3(75, -18, 0));
         Box(turretObject, new Vector3(8, 8, 40), false);
-        turretObject.AddComponent<Rigidbody>();
+        // Drag lets the turret hover at its raised height rather than shoot past it.
+        turretObject.AddComponent<Rigidbody>().drag = 5;
         Trap turret = turretObject.AddComponent<Trap>();
         turret.canFire = true;
         turret.raiseSelf = true;
@@ -113,8 +114,12 @@ public static class Scenes
         gatePlate.buttonSwitchOn = true;
         gatePlate.switchedOnTrigger = gate.gameObject;
 
-        Trap laser = Make("LaserTrap", new Vector3(45, 0, 0)).AddComponent<Trap>();
+        // The laser sits on the floor and fires left along it, so whoever steps into its eye
+        // is in the line of fire.
+        Trap laser = Make("LaserTrap", new Vector3(52, -14, 0)).AddComponent<Trap>();
         laser.canFire = true;
+        laser.fireDirection = Vector3.left;
+        laser.firePoint = new Vector3(-2, 0, 0);
         Trigger("LaserEye", "DeathLaser", new Vector3(45, -14, 0), new Vector3(4, 16, 40)).transform.parent = laser.transform;
 
         Trigger("FirePit", "DeathFire", new Vector3(65, -20, 0), new Vector3(6, 4, 40));

@@ -345,8 +345,8 @@ public class Trap : MonoBehaviour {
 						// inverts it.
 						if(isButton){
 							if(buttonSwitchOn){
-								switchedOnTrigger.SendMessage("Switch", true, SendMessageOptions.DontRequireReceiver);
 								switchedOnTrigger.gameObject.active = true;
+								switchedOnTrigger.SendMessage("Switch", true, SendMessageOptions.DontRequireReceiver);
 							}else{
 								switchedOnTrigger.SendMessage("Switch", false, SendMessageOptions.DontRequireReceiver);
 								switchedOnTrigger.gameObject.active = false;
@@ -384,8 +384,8 @@ public class Trap : MonoBehaviour {
 							switchedOnTrigger.SendMessage("Switch", false, SendMessageOptions.DontRequireReceiver);
 							switchedOnTrigger.gameObject.active = false;
 						}else{
-							switchedOnTrigger.SendMessage("Switch", true, SendMessageOptions.DontRequireReceiver);
 							switchedOnTrigger.gameObject.active = true;
+							switchedOnTrigger.SendMessage("Switch", true, SendMessageOptions.DontRequireReceiver);
 						}
 					}else{
 						if(!isTrigger){

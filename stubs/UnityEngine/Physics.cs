@@ -34,6 +34,8 @@ namespace UnityEngine
         public float mass = 1;
         public bool useGravity = true;
         public bool isKinematic;
+        // Slows the body each step by drag * deltaTime of its velocity, as the engine does.
+        public float drag;
         internal Vector3 force;
         internal bool sleeping;
 
@@ -126,6 +128,7 @@ namespace UnityEngine
                 {
                     v += gravity * dt;
                 }
+                v *= Mathf.Max(0, 1 - body.drag * dt);
                 body.force = Vector3.zero;
                 Transform t = go.transform;
                 t.position += v * dt;
