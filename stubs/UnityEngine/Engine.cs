@@ -481,7 +481,6 @@ namespace UnityEngine
             copy.active = source.active;
             copy.transform.localPosition = source.transform.localPosition;
             copy.transform.eulerAngles = source.transform.eulerAngles;
-            copy.transform.localScale = source.transform.localScale;
             foreach (Component c in source.components)
             {
                 if (c is Transform)

@@ -166,17 +166,11 @@ namespace UnityEngine
         {
             focused = name;
         }
-
-        public static string GetNameOfFocusedControl()
-        {
-            return focused ?? "";
-        }
     }
 
     // Orthographic, looking along +z; orthographicSize is half the screen height in world units.
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 64;
 
         public static Camera main

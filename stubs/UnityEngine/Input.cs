@@ -70,11 +70,6 @@ namespace UnityEngine
             inputString = "";
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return held.Contains(key);
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return down.Contains(key);
@@ -83,11 +78,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key)
         {
             return up.Contains(key);
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return GetKey(KeyCode.Mouse0 + button);
         }
 
         public static bool GetMouseButtonDown(int button)
@@ -114,11 +104,6 @@ namespace UnityEngine
             throw new System.ArgumentException("Input Button " + buttonName + " is not setup.");
         }
 
-        public static bool GetButton(string buttonName)
-        {
-            return GetKey(Button(buttonName));
-        }
-
         public static bool GetButtonDown(string buttonName)
         {
             return GetKeyDown(Button(buttonName));
@@ -135,24 +120,18 @@ namespace UnityEngine
         public static float timeScale = 1;
         public static float deltaTime { get; private set; }
         public static float smoothDeltaTime { get; private set; }
-        public static float time { get; private set; }
-        public static int frameCount { get; private set; }
 
         internal static void Clear()
         {
             timeScale = 1;
             deltaTime = 0;
             smoothDeltaTime = 0;
-            time = 0;
-            frameCount = 0;
         }
 
         internal static void Step()
         {
             deltaTime = Engine.FrameStep * timeScale;
             smoothDeltaTime = deltaTime;
-            time += deltaTime;
-            frameCount++;
         }
     }
 

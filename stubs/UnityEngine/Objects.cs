@@ -53,11 +53,6 @@ namespace UnityEngine
             return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         }
 
-        public override string ToString()
-        {
-            return name + " (" + GetType().Name + ")";
-        }
-
         public static void Destroy(Object obj)
         {
             if (!ReferenceEquals(obj, null) && !Engine.destroyQueue.Contains(obj))
@@ -118,10 +113,6 @@ namespace UnityEngine
         public int layer;
         public readonly Transform transform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -142,19 +133,9 @@ namespace UnityEngine
             set { activeSelfValue = value; }
         }
 
-        public bool activeSelf
-        {
-            get { return activeSelfValue; }
-        }
-
         public bool activeInHierarchy
         {
             get { return activeSelfValue && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
-        }
-
-        public void SetActive(bool value)
-        {
-            activeSelfValue = value;
         }
 
         public Rigidbody rigidbody
@@ -248,12 +229,6 @@ namespace UnityEngine
             set { gameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-            set { gameObject.tag = value; }
-        }
-
         public Rigidbody rigidbody
         {
             get { return gameObject.rigidbody; }
@@ -307,7 +282,6 @@ namespace UnityEngine
         private Vector3 euler;
         private Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
-        public Vector3 localScale = Vector3.one;
 
         // A child keeps its offset from its parent and follows it; rotation is not inherited.
         public Vector3 position
@@ -351,11 +325,6 @@ namespace UnityEngine
         public Transform root
         {
             get { return parentTransform == null ? this : parentTransform.root; }
-        }
-
-        public int childCount
-        {
-            get { return children.Count; }
         }
 
         private static float Wrap(float angle)

@@ -8,7 +8,7 @@ namespace UnityEngine
     public class Collider : Component
     {
         public Vector3 center = Vector3.zero;
-        public Vector3 size = Vector3.one;
+        public Vector3 size = new Vector3(1, 1, 1);
         public bool isTrigger;
 
         internal Vector3 Min
@@ -20,11 +20,6 @@ namespace UnityEngine
         {
             get { return transform.position + center + size * 0.5f; }
         }
-
-        public Rigidbody attachedRigidbody
-        {
-            get { return rigidbody; }
-        }
     }
 
     public class Rigidbody : Component
@@ -32,8 +27,6 @@ namespace UnityEngine
         private Vector3 linearVelocity;
         public Vector3 angularVelocity;
         public float mass = 1;
-        public bool useGravity = true;
-        public bool isKinematic;
         // Slows the body each step by drag * deltaTime of its velocity, as the engine does.
         public float drag;
         internal Vector3 force;
@@ -119,15 +112,11 @@ namespace UnityEngine
             foreach (GameObject go in Engine.objects.ToArray())
             {
                 Rigidbody body = go.rigidbody;
-                if (body == null || !go.activeInHierarchy || body.isKinematic || body.sleeping)
+                if (body == null || !go.activeInHierarchy || body.sleeping)
                 {
                     continue;
                 }
-                Vector3 v = body.velocity + body.force * (dt / body.mass);
-                if (body.useGravity)
-                {
-                    v += gravity * dt;
-                }
+                Vector3 v = body.velocity + body.force * (dt / body.mass) + gravity * dt;
                 v *= Mathf.Max(0, 1 - body.drag * dt);
                 body.force = Vector3.zero;
                 Transform t = go.transform;
@@ -258,16 +247,10 @@ namespace UnityEngine
                 {
                     best = t;
                     hitInfo.collider = c;
-                    hitInfo.distance = t;
                     hitInfo.point = ray.GetPoint(t);
                 }
             }
             return best < float.MaxValue;
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-        {
-            return Raycast(ray, out hitInfo, distance, ~(1 << 2));
         }
 
         private static bool Intersect(Ray ray, Vector3 min, Vector3 max, out float entry)
