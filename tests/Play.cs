@@ -60,4 +60,40 @@ static class Play
     {
         return GameObject.Find(name).GetComponent<T>();
     }
+
+    public static Character Hero()
+    {
+        return Get<Character>("PlayerCharacter");
+    }
+
+    public static Vector3 At(string name)
+    {
+        return GameObject.Find(name).transform.position;
+    }
+
+    // Sets an object's place directly, as a shortcut past the room's hazards.
+    public static void Put(string name, float x, float y, float z = 0)
+    {
+        GameObject.Find(name).transform.position = new Vector3(x, y, z);
+    }
+
+    // Opens the console, types the command and runs it.
+    public static void Console(string command)
+    {
+        Do("tap backquote", "type " + command, "tap return");
+    }
+
+    // A private field of the game's, read for what the screen would show (a sprite, a sound).
+    public static T Field<T>(object o, string name)
+    {
+        for (System.Type t = o.GetType(); t != null; t = t.BaseType)
+        {
+            System.Reflection.FieldInfo f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+            if (f != null)
+            {
+                return (T)f.GetValue(o);
+            }
+        }
+        throw new System.ArgumentException(name);
+    }
 }

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -8,37 +7,16 @@ using Xunit;
 /// </summary>
 public class RoomsTests
 {
-    static Character Robot()
-    {
-        return Play.Get<Character>("PlayerCharacter");
-    }
-
-    static Vector3 At(string name)
-    {
-        return GameObject.Find(name).transform.position;
-    }
-
-    // Puts PlayerCharacter on the floor at x, as a shortcut past the room's hazards.
-    static void Place(float x)
-    {
-        Robot().transform.position = new Vector3(x, -14, 0);
-    }
-
-    static void Console(string command)
-    {
-        Play.Do("tap backquote", "type " + command, "tap return");
-    }
-
     // The width of the robot's sprite: negative when it is mirrored to face left.
     static float Facing(Character c)
     {
-        return ((Sprite)typeof(Character).GetField("sprite", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c)).width;
+        return Play.Field<Sprite>(c, "sprite").width;
     }
 
     static float[] Pitches()
     {
         Sound sound = Play.Get<Sound>("Sound (Indestructible)");
-        return new[] { "unitSounds", "music", "effectsSounds" }.Select(f => ((AudioSource)typeof(Sound).GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sound)).pitch).ToArray();
+        return new[] { "unitSounds", "music", "effectsSounds" }.Select(f => Play.Field<AudioSource>(sound, f).pitch).ToArray();
     }
 
     static bool FailShown()
@@ -53,7 +31,7 @@ public class RoomsTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Character robot = Robot();
+        Character robot = Play.Hero();
         Play.Do("down d", "wait 10");
         Assert.Equal(ActionType.Walk, robot.action);
         Assert.InRange(robot.transform.position.x, -70, -66);
@@ -72,7 +50,7 @@ public class RoomsTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Character robot = Robot();
+        Character robot = Play.Hero();
         Play.Do("tap uparrow");
         Assert.Equal(ActionType.Jump, robot.action);
         float top = -14;
@@ -91,7 +69,7 @@ public class RoomsTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Character robot = Robot();
+        Character robot = Play.Hero();
         Play.Do("down d");
         while (robot.transform.position.x < -50)
         {
@@ -101,7 +79,7 @@ public class RoomsTests
         Assert.Equal(ActionType.Idle, robot.action);
         // The pot plant's top is at y -14, the robot's feet 8 below its middle.
         Assert.Equal(-6, robot.transform.position.y);
-        Assert.Equal(new Vector3(-50, -18, 15), At("PotPlant"));
+        Assert.Equal(new Vector3(-50, -18, 15), Play.At("PotPlant"));
     }
 
     [Fact]
@@ -109,7 +87,7 @@ public class RoomsTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Character robot = Robot();
+        Character robot = Play.Hero();
         Play.Do("down d");
         while (robot.transform.position.x < -35)
         {
@@ -127,20 +105,20 @@ public class RoomsTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Console("push Robot1");
+        Play.Console("push Robot1");
         Play.Do("wait 100");
-        Console("push PotPlant");
+        Play.Console("push PotPlant");
         Play.Do("wait 100");
         // Out past the turret, hopping so that it cannot aim.
-        Console("swap Crate");
+        Play.Console("swap Crate");
         Play.Do("down d", "down w", "wait 45", "up d", "up w");
         Assert.Equal(2, Application.loadedLevel);
-        Assert.Equal(-76, Robot().transform.position.x);
+        Assert.Equal(-76, Play.Hero().transform.position.x);
         Play.Do("down a", "wait 10", "up a");
         Assert.Equal(1, Application.loadedLevel);
-        Assert.Equal(new Vector3(76, -14, 0), Robot().transform.position);
-        Assert.True(At("PotPlant").x > 0);
-        Assert.Equal(-76, At("Crate").x);
+        Assert.Equal(new Vector3(76, -14, 0), Play.Hero().transform.position);
+        Assert.True(Play.At("PotPlant").x > 0);
+        Assert.Equal(-76, Play.At("Crate").x);
         // Knocked into the acid, it burnt out and is not rebuilt.
         Assert.Null(GameObject.Find("Robot1"));
     }
@@ -150,19 +128,19 @@ public class RoomsTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Console("push PotPlant");
+        Play.Console("push PotPlant");
         Play.Do("wait 50");
-        Place(79);
+        Play.Put("PlayerCharacter", 79, -14);
         Play.Do("down d", "wait 3", "up d");
         Assert.Equal(2, Application.loadedLevel);
         Play.Do("down a", "wait 10", "up a");
         Assert.Equal(1, Application.loadedLevel);
-        Assert.NotEqual(-50, At("PotPlant").x);
-        Console("reset");
+        Assert.NotEqual(-50, Play.At("PotPlant").x);
+        Play.Console("reset");
         Play.Do("wait 2");
         Assert.Equal(1, Application.loadedLevel);
-        Assert.Equal(new Vector3(-50, -18, 15), At("PotPlant"));
-        Assert.Equal(-76, Robot().transform.position.x);
+        Assert.Equal(new Vector3(-50, -18, 15), Play.At("PotPlant"));
+        Assert.Equal(-76, Play.Hero().transform.position.x);
         Assert.False(Play.Get<Character>("Robot1").dead);
     }
 
@@ -171,15 +149,15 @@ public class RoomsTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Place(79);
+        Play.Put("PlayerCharacter", 79, -14);
         Play.Do("down d", "wait 3", "up d");
-        Place(74);
+        Play.Put("PlayerCharacter", 74, -14);
         Play.Do("down d", "wait 60");
         Assert.Equal(2, Application.loadedLevel);
-        Assert.InRange(Robot().transform.position.x, 80, 83);
-        Assert.Equal(-14, Robot().transform.position.y);
+        Assert.InRange(Play.Hero().transform.position.x, 80, 83);
+        Assert.Equal(-14, Play.Hero().transform.position.y);
         Play.Do("up d", "wait 30");
-        Assert.Equal(ActionType.Idle, Robot().action);
+        Assert.Equal(ActionType.Idle, Play.Hero().action);
     }
 
     // --- Elevator ---
@@ -192,7 +170,7 @@ public class RoomsTests
         Play.Do("tap space", "wait 2");
         Assert.Equal(1, Application.loadedLevel);
         Play.Do("down d", "wait 10", "up d", "wait 20");
-        Assert.InRange(Robot().transform.position.x, -68, -60);
+        Assert.InRange(Play.Hero().transform.position.x, -68, -60);
         Play.Do("tap space", "wait 1");
         Assert.Equal(3, Application.loadedLevel);
     }
@@ -202,13 +180,13 @@ public class RoomsTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Place(-64);
+        Play.Put("PlayerCharacter", -64, -14);
         Play.Do("wait 1", "tap space", "wait 1", "tap backquote", "wait 1");
         Play.Do("mouse 512 384", "click", "wait 2");
         Assert.Equal(1, Application.loadedLevel);
         Play.Do("tap space", "wait 1");
         Assert.Equal(1, Application.loadedLevel);
-        Console("reset");
+        Play.Console("reset");
         Play.Do("wait 1");
         Assert.Equal(1, Application.loadedLevel);
     }
@@ -220,7 +198,7 @@ public class RoomsTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Character robot = Robot();
+        Character robot = Play.Hero();
         Play.Do("down d");
         while (!robot.dead)
         {
@@ -243,8 +221,8 @@ public class RoomsTests
         Assert.False(FailShown());
         Assert.DoesNotContain(Play.Drawn, d => d.Contains("(focused)"));
         Assert.Equal(1f, Time.timeScale);
-        Assert.False(Robot().dead);
-        Assert.Equal(-76, Robot().transform.position.x);
+        Assert.False(Play.Hero().dead);
+        Assert.Equal(-76, Play.Hero().transform.position.x);
     }
 
     // --- HUD ---
@@ -362,7 +340,7 @@ public class RoomsTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Place(-64);
+        Play.Put("PlayerCharacter", -64, -14);
         Play.Do("wait 1", "tap space", "wait 1");
         Assert.Equal(3, Application.loadedLevel);
         Play.Do("wait 5");

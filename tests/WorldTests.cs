@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,42 +8,9 @@ using Xunit;
 /// </summary>
 public class WorldTests
 {
-    static Character Hero()
-    {
-        return Play.Get<Character>("PlayerCharacter");
-    }
-
-    static Vector3 At(string name)
-    {
-        return GameObject.Find(name).transform.position;
-    }
-
-    static void Put(string name, float x, float y, float z = 0)
-    {
-        GameObject.Find(name).transform.position = new Vector3(x, y, z);
-    }
-
-    static void Console(string command)
-    {
-        Play.Do("tap backquote", "type " + command, "tap return");
-    }
-
-    static T Field<T>(object o, string name)
-    {
-        for (System.Type t = o.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            if (f != null)
-            {
-                return (T)f.GetValue(o);
-            }
-        }
-        throw new System.ArgumentException(name);
-    }
-
     static Vector2 Frame(Component c)
     {
-        return Field<Sprite>(c, "sprite").lowerLeftUV;
+        return Play.Field<Sprite>(c, "sprite").lowerLeftUV;
     }
 
     static int Emitted(string emitter)
@@ -78,7 +44,7 @@ public class WorldTests
     // From the first room into the second, past the first room's hazards.
     static void EnterSecondRoom()
     {
-        Put("PlayerCharacter", 79, -14);
+        Play.Put("PlayerCharacter", 79, -14);
         Play.Do("down d", "wait 3", "up d", "wait 1");
         Assert.Equal(2, Application.loadedLevel);
     }
@@ -92,7 +58,7 @@ public class WorldTests
         Play.EnterFirstRoom();
         Play.Do("tap backquote", "wait 3");
         Assert.Equal(0f, Time.timeScale);
-        Assert.Equal(UV(5 * 24, 24), Frame(Hero()));
+        Assert.Equal(UV(5 * 24, 24), Frame(Play.Hero()));
         Assert.Contains(Play.Drawn, d => d.StartsWith("box textureConsole"));
         Assert.Contains("text styleConsoleString 137,432 150x24 \"PotPlant\"", Play.Drawn);
         Assert.Contains(Play.Drawn, d => d.EndsWith("\"Crate\"") && d.StartsWith("text styleConsoleString"));
@@ -106,13 +72,13 @@ public class WorldTests
         Play.Do("tap return", "wait 10");
         Assert.Equal(1f, Time.timeScale);
         Assert.DoesNotContain(Play.Drawn, d => d.StartsWith("box textureConsole"));
-        Assert.True(At("PotPlant").x > -40);
-        Assert.Equal(new Vector3(55, -18, 15), At("Crate"));
+        Assert.True(Play.At("PotPlant").x > -40);
+        Assert.Equal(new Vector3(55, -18, 15), Play.At("Crate"));
 
         // Any command with "reset" in it reloads the room and is left out of the history.
-        Console("please RESET it");
+        Play.Console("please RESET it");
         Play.Do("wait 1");
-        Assert.Equal(new Vector3(-50, -18, 15), At("PotPlant"));
+        Assert.Equal(new Vector3(-50, -18, 15), Play.At("PotPlant"));
         Play.Do("tap backquote", "tap uparrow");
         Assert.Contains(Play.Drawn, d => d.EndsWith("\"push PotPlant\" (focused)"));
         Play.Do("tap backquote");
@@ -125,16 +91,16 @@ public class WorldTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Console("burn swap knock PotPlant");
+        Play.Console("burn swap knock PotPlant");
         Assert.True(Play.Get<Rigidbody>("PotPlant").velocity.x > 70);
-        Assert.Equal(-76, Hero().transform.position.x);
-        Console("burn attack Robot1");
+        Assert.Equal(-76, Play.Hero().transform.position.x);
+        Play.Console("burn attack Robot1");
         Assert.Equal(ActionType.Attack, Play.Get<Character>("Robot1").action);
         Assert.Equal(0, Count("PrefabFire(Clone)"));
-        Console("burn attack swap Crate");
-        Assert.Equal(55, Hero().transform.position.x);
+        Play.Console("burn attack swap Crate");
+        Assert.Equal(55, Play.Hero().transform.position.x);
         Assert.Equal(0, Count("PrefabFire(Clone)"));
-        Console("burn Crate");
+        Play.Console("burn Crate");
         Assert.Equal(2, Count("PrefabFire(Clone)"));
     }
 
@@ -143,14 +109,14 @@ public class WorldTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Console("PUSH crate, potplants");
+        Play.Console("PUSH crate, potplants");
         Assert.False(Play.Get<Rigidbody>("PotPlant").IsSleeping());
         Assert.False(Play.Get<Rigidbody>("Crate").IsSleeping());
         Assert.NotEqual(ActionType.Fall, Play.Get<Character>("Robot1").action);
         // The field keeps 24 characters: the 25th, the 1 of robot1, is cut off.
-        Console("push potplant then robot1");
+        Play.Console("push potplant then robot1");
         Assert.NotEqual(ActionType.Fall, Play.Get<Character>("Robot1").action);
-        Console("push ROBOT1");
+        Play.Console("push ROBOT1");
         Assert.Equal(ActionType.Fall, Play.Get<Character>("Robot1").action);
     }
 
@@ -159,16 +125,16 @@ public class WorldTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Console("swap Robot1");
-        Assert.Equal(new Vector3(5, -14, 0), Hero().transform.position);
-        Assert.Equal(new Vector3(-76, -14, 0), At("Robot1"));
+        Play.Console("swap Robot1");
+        Assert.Equal(new Vector3(5, -14, 0), Play.Hero().transform.position);
+        Assert.Equal(new Vector3(-76, -14, 0), Play.At("Robot1"));
         Assert.Equal(80, Emitted("ParticlesElectric"));
         float low = -76, high = -76;
         for (int i = 0; i < 300; i++)
         {
             Play.Do("wait 1");
-            low = Mathf.Min(low, At("Robot1").x);
-            high = Mathf.Max(high, At("Robot1").x);
+            low = Mathf.Min(low, Play.At("Robot1").x);
+            high = Mathf.Max(high, Play.At("Robot1").x);
         }
         Assert.True(high - low > 3);
         Assert.InRange(low, -92, -76);
@@ -180,20 +146,20 @@ public class WorldTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Put("Robot1", 20, -14);
-        Console("burn Crate");
+        Play.Put("Robot1", 20, -14);
+        Play.Console("burn Crate");
         Fire[] fires = Object.FindObjectsOfType(typeof(Fire)) as Fire[];
         Assert.Equal(2, fires.Length);
-        Assert.All(fires, f => Assert.Equal(4, (f.transform.position - At("Crate")).magnitude, 3));
-        Assert.True((fires[0].transform.position + fires[1].transform.position - At("Crate") * 2).magnitude < 0.1f);
+        Assert.All(fires, f => Assert.Equal(4, (f.transform.position - Play.At("Crate")).magnitude, 3));
+        Assert.True((fires[0].transform.position + fires[1].transform.position - Play.At("Crate") * 2).magnitude < 0.1f);
         Assert.All(fires, f => Assert.InRange(f.time, 3, 5));
-        Assert.Equal(55, Field<float>(Play.Get<Enemy>("Robot1"), "targetX"));
+        Assert.Equal(55, Play.Field<float>(Play.Get<Enemy>("Robot1"), "targetX"));
 
-        Put("Robot1", 20, -14);
-        Console("burn PotPlant");
+        Play.Put("Robot1", 20, -14);
+        Play.Console("burn PotPlant");
         Assert.Equal(3, Count("PrefabFire(Clone)"));
-        Assert.Contains(Object.FindObjectsOfType(typeof(Fire)), f => ((Fire)f).transform.position == At("PotPlant"));
-        Assert.Equal(55, Field<float>(Play.Get<Enemy>("Robot1"), "targetX"));
+        Assert.Contains(Object.FindObjectsOfType(typeof(Fire)), f => ((Fire)f).transform.position == Play.At("PotPlant"));
+        Assert.Equal(55, Play.Field<float>(Play.Get<Enemy>("Robot1"), "targetX"));
     }
 
     // --- Enemies ---
@@ -207,20 +173,20 @@ public class WorldTests
         for (int i = 0; i < 200; i++)
         {
             Play.Do("wait 1");
-            low = Mathf.Min(low, At("Robot1").x);
-            high = Mathf.Max(high, At("Robot1").x);
+            low = Mathf.Min(low, Play.At("Robot1").x);
+            high = Mathf.Max(high, Play.At("Robot1").x);
         }
         Assert.True(high - low > 3);
         Assert.InRange(low, -12, 5);
         Assert.InRange(high, 5, 22);
-        Assert.False(Hero().dead);
+        Assert.False(Play.Hero().dead);
 
-        Put("PlayerCharacter", -34, -14);
+        Play.Put("PlayerCharacter", -34, -14);
         Until(() => GameObject.Find("PrefabBeam(Clone)") != null, 200);
-        Assert.Equal(ActionType.DieLaser, Hero().action);
+        Assert.Equal(ActionType.DieLaser, Play.Hero().action);
         Assert.Contains(Play.Output, l => l.StartsWith("sound effectShoot"));
         LineRenderer beam = Play.Get<LineRenderer>("PrefabBeam(Clone)");
-        Assert.Equal(At("Robot1").y + 1, beam.positions[0].y);
+        Assert.Equal(Play.At("Robot1").y + 1, beam.positions[0].y);
         Assert.InRange(beam.positions[1].x, -34, -30);
         float width = beam.startWidth;
         Play.Do("wait 10");
@@ -228,7 +194,7 @@ public class WorldTests
         Play.Do("wait 10");
         Assert.Null(GameObject.Find("PrefabBeam(Clone)"));
         Play.Do("wait 30");
-        Assert.Equal(UV((11 + 6) * 24, 24), Frame(Hero()));
+        Assert.Equal(UV((11 + 6) * 24, 24), Frame(Play.Hero()));
     }
 
     [Fact]
@@ -236,13 +202,13 @@ public class WorldTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Put("PlayerCharacter", 20, -14);
-        Put("Robot1", -70, -14);
+        Play.Put("PlayerCharacter", 20, -14);
+        Play.Put("Robot1", -70, -14);
         Play.Do("wait 1");
         Map.SendAIToInvestigate(new Vector3(-110, -14, 0));
         Play.Do("wait 390");
         Assert.Equal(ActionType.Walk, Play.Get<Character>("Robot1").action);
-        Assert.InRange(At("Robot1").x, -86, -82);
+        Assert.InRange(Play.At("Robot1").x, -86, -82);
         Play.Do("wait 12");
         Assert.Equal(ActionType.Idle, Play.Get<Character>("Robot1").action);
     }
@@ -252,13 +218,13 @@ public class WorldTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Put("PlayerCharacter", 20, -14);
-        Console("swap Crate");
-        Assert.Equal(new Vector3(20, -14, 15), At("Crate"));
-        Console("Robot1 attack");
+        Play.Put("PlayerCharacter", 20, -14);
+        Play.Console("swap Crate");
+        Assert.Equal(new Vector3(20, -14, 15), Play.At("Crate"));
+        Play.Console("Robot1 attack");
         Play.Do("wait 5");
         Assert.True(Play.Get<Rigidbody>("Crate").velocity.x > 30);
-        Assert.False(Hero().dead);
+        Assert.False(Play.Hero().dead);
         Assert.Equal(16 + 2, Play.Get<LineRenderer>("PrefabBeam(Clone)").positions[1].x, 3);
     }
 
@@ -269,8 +235,8 @@ public class WorldTests
         Play.EnterFirstRoom();
         Character robot = Play.Get<Character>("Robot1");
         Assert.Equal(1, Map.enemyCount);
-        Put("Robot1", -8, -14);
-        Console("burn PotPlant");
+        Play.Put("Robot1", -8, -14);
+        Play.Console("burn PotPlant");
         Until(() => robot.dead, 300);
         Assert.True(Play.Get<Trap>("Spikes").switchedOn);
         Assert.NotNull(GameObject.Find("DeathSpikes"));
@@ -279,7 +245,7 @@ public class WorldTests
         int frames = Until(() => !robot.gameObject.active, 200);
         Assert.InRange(frames, 84, 86);
         Assert.Equal(0, Map.enemyCount);
-        Assert.True(Field<Sprite>(robot, "sprite").hidden);
+        Assert.True(Play.Field<Sprite>(robot, "sprite").hidden);
         Assert.Equal(90, Emitted("ParticlesPlasmaSpray"));
         Assert.Equal(44, Emitted("ParticlesSmoke"));
         Assert.Contains(Play.Output, l => l.StartsWith("sound effectExplode") && l.EndsWith(" 1"));
@@ -292,7 +258,7 @@ public class WorldTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Console("swap Crate");
+        Play.Console("swap Crate");
         Play.Do("wait 1");
         Assert.True(Play.Get<Trap>("TurretSensor").switchedOn);
         Assert.True(Play.Get<Trap>("Turret").switchedOn);
@@ -300,17 +266,17 @@ public class WorldTests
         int frames = 0, raisedAt = -1;
         while (GameObject.Find("PrefabBeam(Clone)") == null)
         {
-            Assert.False(Hero().dead);
+            Assert.False(Play.Hero().dead);
             Play.Do("wait 1");
             frames++;
-            if (raisedAt < 0 && At("Turret").y >= -14)
+            if (raisedAt < 0 && Play.At("Turret").y >= -14)
             {
                 raisedAt = frames;
             }
         }
         Assert.InRange(raisedAt, 15, 30);
         Assert.InRange(frames - raisedAt, 8, 12);
-        Assert.Equal(ActionType.DieLaser, Hero().action);
+        Assert.Equal(ActionType.DieLaser, Play.Hero().action);
         Assert.Equal(Vector3.left, Play.Get<Rigidbody>("PlayerCharacter").velocity.normalized);
         LineRenderer beam = Play.Get<LineRenderer>("PrefabBeam(Clone)");
         Assert.Equal(71, beam.positions[0].x);
@@ -327,19 +293,19 @@ public class WorldTests
         Trap turret = Play.Get<Trap>("Turret");
         foreach (Vector2 spot in new[] { new Vector2(85, -14), new Vector2(55, -6), new Vector2(20, -14) })
         {
-            Put("Robot1", spot.x, spot.y);
+            Play.Put("Robot1", spot.x, spot.y);
             Play.Do("wait 1");
             turret.ActivateTurret(robot);
             Play.Do("wait 60");
             Assert.DoesNotContain(Play.Output, l => l.StartsWith("sound effectShoot"));
             Assert.False(robot.dead);
         }
-        Put("Robot1", 60, -14);
+        Play.Put("Robot1", 60, -14);
         Play.Do("wait 1");
         turret.ActivateTurret(robot);
         Play.Do("wait 40");
         Assert.Equal(ActionType.DieLaser, robot.action);
-        Assert.InRange(At("Turret").y, -14, -11);
+        Assert.InRange(Play.At("Turret").y, -14, -11);
     }
 
     [Fact]
@@ -350,8 +316,8 @@ public class WorldTests
         Play.Get<Enemy>("Robot1").enabled = false;
         Character robot = Play.Get<Character>("Robot1");
         Trap turret = Play.Get<Trap>("Turret");
-        Put("Robot1", 60, -14);
-        Put("Crate", 66, -14, 15);
+        Play.Put("Robot1", 60, -14);
+        Play.Put("Crate", 66, -14, 15);
         turret.ActivateTurret(robot);
         Until(() => !Play.Get<Rigidbody>("Crate").IsSleeping(), 100);
         Assert.True(Play.Get<Rigidbody>("Crate").velocity.x < -50);
@@ -360,16 +326,16 @@ public class WorldTests
         Trap spikes = Play.Get<Trap>("Spikes");
         spikes.Switch(true);
         spikes.gameObject.layer = 9;
-        Put("Spikes", 66, -14);
+        Play.Put("Spikes", 66, -14);
         turret.ActivateTurret(robot);
-        Until(() => Field<bool>(spikes, "disabled"), 100);
+        Until(() => Play.Field<bool>(spikes, "disabled"), 100);
         Assert.False(spikes.switchedOn);
         Assert.Null(GameObject.Find("DeathSpikes"));
         Assert.False(robot.dead);
         int smoke = Emitted("ParticlesSmokePuffs");
         Play.Do("wait 50");
         Assert.InRange(Emitted("ParticlesSmokePuffs") - smoke, 18, 20);
-        Assert.Equal(new Vector3(66, -15, 0), At("ParticlesSmokePuffs"));
+        Assert.Equal(new Vector3(66, -15, 0), Play.At("ParticlesSmokePuffs"));
         spikes.Switch(true);
         Assert.False(spikes.switchedOn);
     }
@@ -379,29 +345,29 @@ public class WorldTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Put("PlayerCharacter", -38, -14);
+        Play.Put("PlayerCharacter", -38, -14);
         Play.Do("wait 1");
         Assert.True(Play.Get<Trap>("PressurePlate").switchedOn);
         Assert.True(Play.Get<Trap>("PlateLamp").switchedOn);
         Assert.Contains(Play.Output, l => l.StartsWith("sound effectBeep") && l.EndsWith(" 0.4"));
-        Put("PlayerCharacter", -46, -14);
+        Play.Put("PlayerCharacter", -46, -14);
         Play.Do("wait 1");
         Assert.False(Play.Get<Trap>("PressurePlate").switchedOn);
         Assert.Null(GameObject.Find("PlateLamp"));
 
         EnterSecondRoom();
-        Put("PlayerCharacter", -60, -14);
+        Play.Put("PlayerCharacter", -60, -14);
         Play.Do("wait 1");
         Trap gate = Play.Get<Trap>("DelayGate");
         Assert.True(gate.switchedOn);
         Assert.Null(GameObject.Find("DelayGateBeam"));
         int frames = Until(() => GameObject.Find("DelayGateBeam") != null, 200);
         Assert.InRange(frames, 95, 105);
-        Put("PlayerCharacter", -70, -14);
+        Play.Put("PlayerCharacter", -70, -14);
         Play.Do("wait 1");
         Assert.False(gate.switchedOn);
         Assert.Null(GameObject.Find("DelayGateBeam"));
-        Put("PlayerCharacter", -60, -14);
+        Play.Put("PlayerCharacter", -60, -14);
         Play.Do("wait 1");
         Assert.True(gate.switchedOn);
     }
@@ -414,31 +380,31 @@ public class WorldTests
         EnterSecondRoom();
         Assert.Equal(1, Map.enemyCount);
         Assert.NotNull(GameObject.Find("ForcefieldBeam"));
-        Put("PlayerCharacter", -30, -14);
+        Play.Put("PlayerCharacter", -30, -14);
         Play.Do("wait 1");
         Assert.True(Play.Get<Trap>("DoorSensor").switchedOn);
         Assert.False(Play.Get<Trap>("Door").switchedOn);
 
         Character robot = Play.Get<Character>("Robot2");
-        Console("push Robot2");
+        Play.Console("push Robot2");
         Until(() => robot.dead, 100);
         Assert.Equal(ActionType.DieLaser, robot.action);
-        Assert.InRange(At("Robot2").x, 40, 48);
+        Assert.InRange(Play.At("Robot2").x, 40, 48);
         Until(() => !robot.gameObject.active, 100);
         Assert.Equal(0, Map.enemyCount);
         Assert.False(Play.Get<Trap>("Forcefield").switchedOn);
         Assert.Null(GameObject.Find("ForcefieldBeam"));
 
-        Put("PlayerCharacter", -40, -14);
+        Play.Put("PlayerCharacter", -40, -14);
         Play.Do("wait 1");
-        Put("PlayerCharacter", -30, -14);
+        Play.Put("PlayerCharacter", -30, -14);
         Play.Do("wait 1");
         Assert.True(Play.Get<Trap>("Door").switchedOn);
         Assert.NotNull(GameObject.Find("DoorOpen"));
 
-        Put("PlayerCharacter", 65, -14);
+        Play.Put("PlayerCharacter", 65, -14);
         Play.Do("wait 1");
-        Assert.Equal(ActionType.DieFire, Hero().action);
+        Assert.Equal(ActionType.DieFire, Play.Hero().action);
         Assert.Contains(Play.Output, l => l.StartsWith("sound effectMissile") && l.EndsWith(" 0.4"));
     }
 
@@ -472,20 +438,20 @@ public class WorldTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Put("Robot1", 20, -14);
-        Console("push Robot1");
+        Play.Put("Robot1", 20, -14);
+        Play.Console("push Robot1");
         Until(() => Play.Get<Character>("Robot1").dead, 100);
         Assert.Equal(ActionType.DieFire, Play.Get<Character>("Robot1").action);
-        Assert.InRange(At("Robot1").x, 30, 44);
+        Assert.InRange(Play.At("Robot1").x, 30, 44);
 
-        Put("Crate", 37, -10, 15);
+        Play.Put("Crate", 37, -10, 15);
         Map.Blast(new Vector3(37, 0, 15), 200, 2);
         Play.Do("wait 200");
-        Assert.InRange(At("Crate").y, -26, -22);
+        Assert.InRange(Play.At("Crate").y, -26, -22);
         Play.Get<Prop>("Crate").pooFloat = true;
         Play.Do("wait 250");
-        Assert.InRange(At("Crate").y, -37, -31);
-        Assert.InRange(At("Crate").x, 33, 41);
+        Assert.InRange(Play.At("Crate").y, -37, -31);
+        Assert.InRange(Play.At("Crate").x, 33, 41);
     }
 
     // --- Props ---
@@ -509,13 +475,13 @@ public class WorldTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Console("swap Crate");
-        Put("PlayerCharacter", -76, -2);
+        Play.Console("swap Crate");
+        Play.Put("PlayerCharacter", -76, -2);
         Play.Do("wait 2");
-        Assert.Equal(new Vector3(-76, -14, 15), At("Crate"));
+        Assert.Equal(new Vector3(-76, -14, 15), Play.At("Crate"));
         Play.Do("tap w", "wait 10");
-        Assert.Equal(ActionType.Jump, Hero().action);
-        Assert.Equal(new Vector3(-76, -18, 15), At("Crate"));
+        Assert.Equal(ActionType.Jump, Play.Hero().action);
+        Assert.Equal(new Vector3(-76, -18, 15), Play.At("Crate"));
     }
 
     // --- Fire ---
@@ -525,7 +491,7 @@ public class WorldTests
     {
         Play.Start();
         Play.EnterFirstRoom();
-        Console("burn PotPlant");
+        Play.Console("burn PotPlant");
         Fire fire = Object.FindObjectsOfType(typeof(Fire))[0] as Fire;
         int sparks = Emitted("ParticlesPlasma"), smoke = Emitted("ParticlesSmokePuffs");
         HashSet<Vector2> frames = new HashSet<Vector2>();
@@ -538,10 +504,10 @@ public class WorldTests
         Assert.InRange(Emitted("ParticlesSmokePuffs") - smoke, 9, 10);
         Assert.Equal(2 * (Emitted("ParticlesSmokePuffs") - smoke), Emitted("ParticlesPlasma") - sparks);
 
-        Console("push PotPlant");
+        Play.Console("push PotPlant");
         Play.Do("wait 20");
-        Assert.True(At("PotPlant").x > -40);
-        Assert.Equal(At("PotPlant"), fire.transform.position);
+        Assert.True(Play.At("PotPlant").x > -40);
+        Assert.Equal(Play.At("PotPlant"), fire.transform.position);
         Until(() => fire == null, 250);
         Assert.Equal(0, Count("PrefabFire(Clone)"));
     }
@@ -574,7 +540,7 @@ public class WorldTests
     {
         Play.Start();
         Play.Do("wait 1");
-        AudioSource music = Field<AudioSource>(Play.Get<Sound>("Sound (Indestructible)"), "music");
+        AudioSource music = Play.Field<AudioSource>(Play.Get<Sound>("Sound (Indestructible)"), "music");
         Assert.True(music.loop);
         Assert.Equal("musicMenu", music.clip.name);
         Dictionary<SoundType, string> clips = new Dictionary<SoundType, string>
