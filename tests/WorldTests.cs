@@ -194,7 +194,7 @@ public class WorldTests
         Play.Do("wait 10");
         Assert.Null(GameObject.Find("PrefabBeam(Clone)"));
         Play.Do("wait 30");
-        Assert.Equal(UV((11 + 6) * 24, 24), Frame(Play.Hero()));
+        Assert.Equal(UV((11 + 5) * 24, 24), Frame(Play.Hero()));
     }
 
     [Fact]
@@ -281,6 +281,22 @@ public class WorldTests
         LineRenderer beam = Play.Get<LineRenderer>("PrefabBeam(Clone)");
         Assert.Equal(71, beam.positions[0].x);
         Assert.Equal(56, beam.positions[1].x, 3);
+    }
+
+    [Fact]
+    public void ATurretDeactivatedDuringItsWindUpDropsTheShot()
+    {
+        Play.Start();
+        Play.EnterFirstRoom();
+        Play.Console("swap Crate");
+        Trap turret = Play.Get<Trap>("Turret");
+        Until(() => Play.Field<float>(turret, "fireTime") > 0, 100);
+        int errors = Engine.ErrorCount;
+        turret.DeactivateTurret();
+        Play.Do("wait 15");
+        Assert.Equal(errors, Engine.ErrorCount);
+        Assert.Null(GameObject.Find("PrefabBeam(Clone)"));
+        Assert.False(Play.Hero().dead);
     }
 
     [Fact]

@@ -308,7 +308,7 @@ public class Character : MonoBehaviour {
             this.sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(sprite * spritePixels, (spriteWalkRow + 1) * spritePixels);
         } else if (action == ActionType.Die) {
             // Dying animation
-            sprite = spriteDie + Mathf.Clamp(frame, 0, spriteDieFrames);
+            sprite = spriteDie + Mathf.Clamp(frame, 0, spriteDieFrames - 1);
             this.sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(sprite * spritePixels, (spriteDieRow + 1) * spritePixels);
         } else if (action == ActionType.Jump) {
             // Jumping animations
@@ -490,10 +490,10 @@ public class Character : MonoBehaviour {
 		float charDistance = 1000.0f;
         float wallDistance = 1000.0f;
 
-        // Distances are measured to the hit collider's transform x, not the hit point. The nearer
-        // of wall and character takes the shot.
+        // The wall distance is measured to the hit point's x, the character's to the hit
+        // collider's transform x. The nearer of wall and character takes the shot.
         if (Physics.Raycast(ray, out hit2, 80.0f, groundLayer.value)) {
-            wallDistance = Mathf.Abs(hit2.collider.transform.position.x - transform.position.x);
+            wallDistance = Mathf.Abs(hit2.point.x - transform.position.x);
         }
 
         if (Physics.Raycast(ray, out hit, 80.0f, playerLayer.value)) {
@@ -569,7 +569,7 @@ public class Character : MonoBehaviour {
             } else if (body.velocity.y > 0) {
                 body.velocity = new Vector3(body.velocity.x, body.velocity.y * 0.5f + 50.0f, 0);
             } else {
-                body.velocity = Vector3.up * 50.0f;
+                body.velocity = new Vector3(body.velocity.x, 50.0f, 0);
             }
 
             RaycastHit hit;

@@ -267,14 +267,19 @@ public class MainMenu : MonoBehaviour
                     {
                         scores.Insert(i, score);
                         names.Insert(i, name);
+                        if (scores.Count > 16)
+                        {
+                            scores.RemoveAt(16);
+                            names.RemoveAt(16);
+                        }
                         __didInsertScore = true;
                         break;
                     }
                 }
                 if (!__didInsertScore)
                 {
-                    // Appending at the end stops at sixteen, but an insertion above can push the
-                    // list past sixteen.
+                    // Appending at the end stops at sixteen, and an insertion above drops the
+                    // entry it pushes past sixteen.
                     if (scores.Count < 16)
                     {
                         scores.Add(score);

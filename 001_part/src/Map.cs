@@ -410,10 +410,9 @@ public class Map : MonoBehaviour {
 			if (magnitude > 500) {
 				emmits += 3;
 			}
+			// The wisps turn half a circle from the debris on top of their even spacing.
+			startA += Mathf.PI;
 			for(int i=0; i<emmits; i++) {
-				// Each wisp also turns half a circle on top of its even spacing, so successive
-				// wisps alternate sides.
-				startA += Mathf.PI;
 				Vector3 p = Math.Point3OnCircle(startA + Math.PI2/emmits*i, 2);
 				GameObject pp;
 				pp = Instantiate(instance.prefabExplosionWisp, pos + p*Random.value*2, Quaternion.identity) as GameObject;

@@ -152,6 +152,7 @@ MonoBehaviour {
 		} else {
 			playerCharacter.Animate();
 			Time.timeScale = 1f;
+			Sound.AdjustPitch();
 		}
 	}
 	
@@ -244,7 +245,7 @@ MonoBehaviour {
 		} else if(commandString.ToLower().Contains("burn")){
 			// Targets named with "potplant" get one fire at their centre. Others get two fires at
 			// angles r and r+π, half a turn apart. Fires are parented so they follow the target.
-			if(commandString.ToLower().Contains("potplant")){
+			if(p.name.ToLower().Contains("potplant")){
 				Fire f = Instantiate(prefabFire, p.transform.position, Quaternion.identity) as Fire;
 				f.time = 3 + Random.value * 2;
 				f.transform.parent = p.transform;
@@ -376,6 +377,7 @@ MonoBehaviour {
 				}
 			} else {
 				disabledButton = button;
+				overButton = null;
 				DisplayTooltipText(button.type, false);
 			}
 			// Any menu hit, even a disabled button, returns true so the click never reaches the

@@ -45,7 +45,10 @@ public class Sound : MonoBehaviour
 		// The stored value 2 is what Setup treats as not muted on the next launch.
 		PlayerPrefs.SetInt("soundon", 2);
 		soundOn = true;
-		PlayMusic(levelMusicType);
+		// The record is cleared first so PlayMusic does not take that type as already playing.
+		MusicType type = levelMusicType;
+		levelMusicType = MusicType.None;
+		PlayMusic(type);
 	} 
 	public static void SoundOff()
 	{

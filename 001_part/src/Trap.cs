@@ -189,9 +189,8 @@ public class Trap : MonoBehaviour {
                     frameTotal = spriteFire + (frame % spriteFireFrames);
                     sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
                 } else {
-                    // Without looping, the column stops advancing once frame reaches the frame
-                    // count.
-                    frameTotal = spriteFire + Mathf.Clamp(frame, 0, spriteFireFrames);
+                    // Without looping, the column stops advancing at the last frame.
+                    frameTotal = spriteFire + Mathf.Clamp(frame, 0, spriteFireFrames - 1);
                     sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
                 }
             } else {
@@ -200,7 +199,7 @@ public class Trap : MonoBehaviour {
                         frameTotal = spriteOn + (frame % spriteOnFrames);
                         sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
                     } else {
-                        frameTotal = spriteOn + Mathf.Clamp(frame, 0, spriteOnFrames);
+                        frameTotal = spriteOn + Mathf.Clamp(frame, 0, spriteOnFrames - 1);
                         sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
                     }
                 } else {
@@ -209,7 +208,7 @@ public class Trap : MonoBehaviour {
                         sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
                         
                     } else {
-                        frameTotal = spriteOff + Mathf.Clamp(frame, 0, spriteOffFrames);
+                        frameTotal = spriteOff + Mathf.Clamp(frame, 0, spriteOffFrames - 1);
                         sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
                         
                     }
@@ -229,7 +228,7 @@ public class Trap : MonoBehaviour {
                     frameTotal = spriteOn + (frame % spriteOnFrames);
                     sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
                 } else {
-                    frameTotal = spriteOn + Mathf.Clamp(frame, 0, spriteOnFrames);
+                    frameTotal = spriteOn + Mathf.Clamp(frame, 0, spriteOnFrames - 1);
                     sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
                 }
             } else {
@@ -238,7 +237,7 @@ public class Trap : MonoBehaviour {
                     sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
                     
                 } else {
-                    frameTotal = spriteOff + Mathf.Clamp(frame, 0, spriteOffFrames);
+                    frameTotal = spriteOff + Mathf.Clamp(frame, 0, spriteOffFrames - 1);
                     sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
                     
                 }

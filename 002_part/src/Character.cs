@@ -342,15 +342,15 @@ public class Character : MonoBehaviour
 		}
 		else if (action == ActionType.DieLaser)
 		{
-			int face = spriteDieLaser + Mathf.Clamp(frame,0,spriteDieLaserFrames);
+			int face = spriteDieLaser + Mathf.Clamp(frame,0,spriteDieLaserFrames - 1);
 		
-			sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(face * spritePixels, (spriteDieRow + 1)*spritePixels);
+			sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(face * spritePixels, (spriteDieLaserRow + 1)*spritePixels);
 		}
 		else if (action == ActionType.DieFire)
 		{
-			int face = spriteDieFire + Mathf.Clamp(frame,0,spriteDieFireFrames);
+			int face = spriteDieFire + Mathf.Clamp(frame,0,spriteDieFireFrames - 1);
 		
-			sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(face * spritePixels, (spriteDieRow + 1)*spritePixels);
+			sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(face * spritePixels, (spriteDieFireRow + 1)*spritePixels);
 		}
 		else if (action == ActionType.Jump)
 		{
@@ -517,7 +517,7 @@ public class Character : MonoBehaviour
 		
 		if (Physics.Raycast(checkPlayer,out hitWall,80,groundLayer))
 		{						
-			distanceWall = Mathf.Abs(hitWall.collider.transform.position.x - transform.position.x);
+			distanceWall = Mathf.Abs(hitWall.point.x - transform.position.x);
 		}
 		if (Physics.Raycast(checkPlayer,out hitPlayer,80,playerLayer))
 		{			
@@ -627,7 +627,7 @@ public class Character : MonoBehaviour
 				}
 				else
 				{
-					body.velocity = Vector3.up * 50;
+					body.velocity = new Vector3(body.velocity.x,50,0);
 				}
 				
 	

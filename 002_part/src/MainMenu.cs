@@ -19,7 +19,8 @@ public class MainMenu : MonoBehaviour {
 	public GUIStyle styleLogo;
 	
 	/// <summary>
-	/// Save-format marker. If the stored "Key" differs, the table is wiped on load.
+	/// Save-format marker. If the stored "Key" differs, the table is wiped on load and the key
+	/// written back, so the wiped table is kept from then on.
 	/// </summary>
 	private const int key = 2;
 	
@@ -47,6 +48,7 @@ public class MainMenu : MonoBehaviour {
 			scores = new System.Collections.Generic.List<int>();
 			
 			ClearScores();
+			PlayerPrefs.SetInt("Key", key);
 			
 		}
 	}
@@ -118,6 +120,10 @@ public class MainMenu : MonoBehaviour {
                     if (score > scores[i]){
                         scores.Insert(i, score);
                        	names.Insert(i, name);
+                        if(scores.Count > 16){
+                        	scores.RemoveAt(16);
+                        	names.RemoveAt(16);
+                        }
                         inserted = true;
                         break;
                     }

@@ -595,11 +595,11 @@ public class Map : MonoBehaviour
                 numWisps += 3;
             }
             
+            // Offsets the wisps by a half turn from the debris start angle, so wisps do not line
+            // up with the debris.
+            circleStart += Mathf.PI;
             for (int i = 0; i < numWisps; i++)
             {
-                // Offsets each wisp by another half turn from the debris start angle, so wisps do
-                // not line up with the debris.
-                circleStart += Mathf.PI;
                 Vector3 wispPoint = Math.Point3OnCircle(circleStart + (Math.PI2 / numWisps) * i, 2);
 
                 GameObject wisp = Instantiate(instance.prefabExplosionWisp, pos + (wispPoint * UnityEngine.Random.value * 2), Quaternion.identity) as GameObject;

@@ -207,6 +207,7 @@ public class Player : MonoBehaviour {
 			{
 				playerCharacter.Animate();
 				Time.timeScale = 1;
+				Sound.AdjustPitch();
 			}
 		}
 		else
@@ -348,7 +349,7 @@ public class Player : MonoBehaviour {
 		}
         else if (commandString.ToLower().Contains("burn"))
         {
-			if(commandString.ToLower().Contains("potplant"))
+			if(p.name.ToLower().Contains("potplant"))
 			{
 				Fire f = Instantiate (prefabFire, p.transform.position, Quaternion.identity) as Fire;
 				// Each fire lasts between 3 and 5, and parenting makes it follow the target.
@@ -519,6 +520,7 @@ public class Player : MonoBehaviour {
 			{
 				//Set disabled button
 				disabledButton = b;
+				overButton = null;
 				DisplayTooltipText (b.type, false);
 			}
 			

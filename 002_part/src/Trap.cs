@@ -195,9 +195,9 @@ public class Trap : MonoBehaviour {
 		if(canFire){
 			if(fireTime > 0 && disabled == false){
 				if(raiseSelf && frame == 0){
-					// Cancels the shot if the target has moved more than 3 units above the fire
-					// point during the wind-up.
-					if(target.transform.position.y < transform.position.y+firePoint.y+3){
+					// Cancels the shot if the target has been cleared, or has moved more than 3
+					// units above the fire point, during the wind-up.
+					if(target != null && target.transform.position.y < transform.position.y+firePoint.y+3){
 						Shoot();
 					}else{
 						fireTime = 0;
@@ -209,9 +209,8 @@ public class Trap : MonoBehaviour {
 					frameX = spriteFire + frame % spriteFireFrames;
 					sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow+1) * spritePixels);
 				}else{
-					// Non-looping animations hold on their last frame. The clamp includes the
-					// count, so the sequence can end one frame past the range.
-					frameX = spriteFire + Mathf.Clamp(frame, 0, spriteFireFrames);
+					// Non-looping animations hold on their last frame.
+					frameX = spriteFire + Mathf.Clamp(frame, 0, spriteFireFrames - 1);
 					sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow+1) * spritePixels);
 				}
 
@@ -221,7 +220,7 @@ public class Trap : MonoBehaviour {
 						frameX = spriteOn + frame % spriteOnFrames;
 						sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow+1) * spritePixels);
 					}else{
-						frameX = spriteOn + Mathf.Clamp(frame, 0, spriteOnFrames);
+						frameX = spriteOn + Mathf.Clamp(frame, 0, spriteOnFrames - 1);
 						sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow+1) * spritePixels);
 					}
 				}else{
@@ -229,7 +228,7 @@ public class Trap : MonoBehaviour {
 						frameX = spriteOff + frame % spriteOffFrames;
 						sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow+1) * spritePixels);
 					}else{
-						frameX = spriteOff + Mathf.Clamp(frame, 0, spriteOffFrames);
+						frameX = spriteOff + Mathf.Clamp(frame, 0, spriteOffFrames - 1);
 						sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow+1) * spritePixels);
 					}
 				}
@@ -246,7 +245,7 @@ public class Trap : MonoBehaviour {
 					frameX = spriteOn + frame % spriteOnFrames;
 					sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow+1) * spritePixels);
 				}else{
-					frameX = spriteOn + Mathf.Clamp(frame, 0, spriteOnFrames);
+					frameX = spriteOn + Mathf.Clamp(frame, 0, spriteOnFrames - 1);
 					sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow+1) * spritePixels);
 				}
 			}else{
@@ -254,7 +253,7 @@ public class Trap : MonoBehaviour {
 					frameX = spriteOff + frame % spriteOffFrames;
 					sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow+1) * spritePixels);
 				}else{
-					frameX = spriteOff + Mathf.Clamp(frame, 0, spriteOffFrames);
+					frameX = spriteOff + Mathf.Clamp(frame, 0, spriteOffFrames - 1);
 					sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow+1) * spritePixels);
 				}
 			}
