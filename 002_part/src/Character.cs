@@ -145,7 +145,6 @@ public class Character : MonoBehaviour
 		
 		RaycastHit hit;
 
-		Ray groundCheck = new Ray(transform.position,Vector3.down);
 		Ray groundCheckOffsetUp = new Ray(transform.position + Vector3.right * 3.6f,Vector3.down);
 		
 		if (Physics.Raycast(groundCheckOffsetUp,out hit,9,groundLayer))
@@ -391,7 +390,6 @@ public class Character : MonoBehaviour
 			{
 				Vector3 normalized = direction.normalized;
 				
-				Ray ray = new Ray(transform.position,direction.normalized);
 				RaycastHit hit;
 				Ray checkGround = new Ray(transform.position + Vector3.down * 7, normalized);
 				if (!Physics.Raycast(checkGround,out hit,6,groundLayer))
@@ -431,7 +429,6 @@ public class Character : MonoBehaviour
 			{
 				Vector3 normalized = direction.normalized;
 				RaycastHit hit;
-				Ray ray = new Ray(transform.position,direction.normalized);
 				Ray checkGround = new Ray(transform.position + Vector3.down * 7, normalized);
 				if (!Physics.Raycast(checkGround,out hit,6,groundLayer))
 				{
