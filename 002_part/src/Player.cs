@@ -109,8 +109,8 @@ public class Player : MonoBehaviour {
 		else if(Map.showingFailScreen)
 		{
 			//Finishing screen
-			Rect consoleRect = new Rect(0, -150, 800	, 800);
-			GUI.Box (consoleRect, textureFail, styleLogo);
+			Rect failRect = new Rect(0, -150, 800	, 800);
+			GUI.Box (failRect, textureFail, styleLogo);
 		}
 		else if(consoleOn)
 		{
@@ -144,10 +144,10 @@ public class Player : MonoBehaviour {
 			//Display onscreen prop text
 			for(int c = 0; c < Map.props.Count; c++)
 			{
-				Vector3 clonePos = Camera.main.WorldToScreenPoint(Map.props[c].transform.position);
+				Vector3 screenPos = Camera.main.WorldToScreenPoint(Map.props[c].transform.position);
 				// The y value is flipped because WorldToScreenPoint measures from the bottom and
 				// GUI measures from the top. The label is raised by the sprite size.
-				Rect propText = new Rect(clonePos.x - 75, Screen.height-clonePos.y - 12 - Map.props[c].spriteSize * 2, 150, 24);
+				Rect propText = new Rect(screenPos.x - 75, Screen.height-screenPos.y - 12 - Map.props[c].spriteSize * 2, 150, 24);
                 GUI.TextArea(propText, Map.props[c].gameObject.name, 24, styleConsoleString);
 			}
 			
@@ -157,8 +157,8 @@ public class Player : MonoBehaviour {
 				// The hero is matched by its exact object name and gets no label.
 				if(Map.characters[c].gameObject.name != "PlayerCharacter")
 				{
-					Vector3 clonePos = Camera.main.WorldToScreenPoint(Map.characters[c].transform.position);
-					Rect characterText = new Rect(clonePos.x - 75, Screen.height-clonePos.y - 12 - Map.characters[c].spriteSize * 3, 150, 24);
+					Vector3 screenPos = Camera.main.WorldToScreenPoint(Map.characters[c].transform.position);
+					Rect characterText = new Rect(screenPos.x - 75, Screen.height-screenPos.y - 12 - Map.characters[c].spriteSize * 3, 150, 24);
                     GUI.TextArea(characterText, Map.characters[c].gameObject.name, 24, styleConsoleString);
 				}
 			}
@@ -329,11 +329,11 @@ public class Player : MonoBehaviour {
 		else if(commandString.ToLower().Contains("swap"))
 		{
 			//Swap player and prop
-			Vector3 posPprobs = new Vector3(p.transform.position.x, p.transform.position.y, 0);
+			Vector3 targetPosition = new Vector3(p.transform.position.x, p.transform.position.y, 0);
 			p.transform.position = new Vector3(playerCharacter.transform.position.x, playerCharacter.transform.position.y, p.transform.position.z);
 			p.SendMessage("ResetPosition", SendMessageOptions.DontRequireReceiver);
 			
-			playerCharacter.transform.position = posPprobs;
+			playerCharacter.transform.position = targetPosition;
 			
 			//Electrocution
 			Map.Electric(p.transform.position, 40);
@@ -360,11 +360,11 @@ public class Player : MonoBehaviour {
 			{
             	// The two fires are placed at angles that differ by PI, and the start angle is
             	// random in [0, 4).
-            	float rangle = Random.value * 4;
+            	float randomAngle = Random.value * 4;
 				for(int i = 0; i < 2; i++)
 				{
-					Vector3 olpoint =  Math.Point3OnCircle(rangle + (i * Mathf.PI), 4);
-					Fire f = Instantiate (prefabFire, p.transform.position + olpoint, Quaternion.identity) as Fire;
+					Vector3 offset =  Math.Point3OnCircle(randomAngle + (i * Mathf.PI), 4);
+					Fire f = Instantiate (prefabFire, p.transform.position + offset, Quaternion.identity) as Fire;
 					f.time = 3 + Random.value * 2;
 					f.transform.parent = p.transform;
 				}
@@ -741,7 +741,6 @@ public class Player : MonoBehaviour {
 		disabledButton = null;
 		overButton = null;
 		downButton = null;
-		disabledButton = null;
 	}
 	
 	private void DisplayTooltipText(ButtonType type, bool enabled)
