@@ -110,7 +110,6 @@ public class Trap : MonoBehaviour {
 					Sound.PlaySound(SoundType.Beep, 0.4f);
 				}
 			}else{
-				ray = new Ray(transform.position-Vector3.up*3, Vector3.up);
 				if(Physics.Raycast(ray, out hit, 5, playerLayer)){
 					if(switchedOn == false){
 						Switch(true);
@@ -147,7 +146,7 @@ public class Trap : MonoBehaviour {
 			if(switchedOn && disabled == false){
 				if(raiseSelf == true && rigidbody != null){
 					if(transform.position.y < startY+raiseAmount){
-						if(raiseSelf == true) rigidbody.AddForce(Vector3.up * 14000 * delta);
+						rigidbody.AddForce(Vector3.up * 14000 * delta);
 					}
 					
 					if(fireTime <= 0){
@@ -266,36 +265,34 @@ public class Trap : MonoBehaviour {
 	
 		fireTime = 0.6f;
 		
-		Vector3 tempFireDirection = fireDirection;
-		
-		RaycastHit hit;
-		RaycastHit hit2;
+		RaycastHit hitPlayer;
+		RaycastHit hitBlock;
 		
 		// The ray starts 5 units behind the fire point so a player or block right at the muzzle is
 		// still hit.
-		Ray ray = new Ray(transform.position+firePoint - tempFireDirection * 5, tempFireDirection);
+		Ray ray = new Ray(transform.position+firePoint - fireDirection * 5, fireDirection);
 		float playerDistance = 1000;
 		float blockDistance = 1000;
 		
-		if(Physics.Raycast(ray, out hit2, 200, groundLayer)){
+		if(Physics.Raycast(ray, out hitBlock, 200, groundLayer)){
 			// Distances are measured between x positions of object centres, not to the hit points,
 			// so a shot can only be judged along x.
-			blockDistance = Mathf.Abs(hit2.collider.transform.position.x - transform.position.x);
+			blockDistance = Mathf.Abs(hitBlock.collider.transform.position.x - transform.position.x);
 		}
 
-		if(Physics.Raycast(ray, out hit, 200, playerLayer)){
-			playerDistance = Mathf.Abs(hit.collider.transform.position.x - transform.position.x);
+		if(Physics.Raycast(ray, out hitPlayer, 200, playerLayer)){
+			playerDistance = Mathf.Abs(hitPlayer.collider.transform.position.x - transform.position.x);
 		}
 		
 		// 1000 marks no hit. With nothing within 200, the beam is drawn 150 units long.
 		if(playerDistance >= 200 && blockDistance >= 200){
-			Map.DrawBeam(transform.position+firePoint, transform.position+firePoint + tempFireDirection * 150);
+			Map.DrawBeam(transform.position+firePoint, transform.position+firePoint + fireDirection * 150);
 		}else{
 			if(playerDistance < blockDistance){
-				Collider collider = hit.collider;
+				Collider collider = hitPlayer.collider;
 				Character c = collider.GetComponent(typeof(Character)) as Character;
 				if(c != null){
-					c.DamageLaser(tempFireDirection);
+					c.DamageLaser(fireDirection);
 				}
 				
 				// Clears the target after a hit, so the turret needs a new ActivateTurret before
@@ -304,18 +301,18 @@ public class Trap : MonoBehaviour {
 					target = null;
 				}
 				
-				Map.DrawBeam(transform.position+firePoint, hit.point + tempFireDirection*2);
+				Map.DrawBeam(transform.position+firePoint, hitPlayer.point + fireDirection*2);
 			}else{
-				Collider collider = hit2.collider;
+				Collider collider = hitBlock.collider;
 				Prop p = collider.GetComponent(typeof(Prop)) as Prop;
 				if(p != null){
 					p.Knock(ray.direction * 60);
 				}
 				Trap t = collider.GetComponent(typeof(Trap)) as Trap;
 				if(t != null){
-					t.Damage(tempFireDirection);
+					t.Damage(fireDirection);
 				}
-				Map.DrawBeam(transform.position+firePoint, hit2.point + tempFireDirection*2);
+				Map.DrawBeam(transform.position+firePoint, hitBlock.point + fireDirection*2);
 			}
 			
 			
