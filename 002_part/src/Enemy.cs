@@ -113,7 +113,6 @@ public class Enemy : MonoBehaviour
 				giveUpCounter = 0;
 				targetX = position.x;
 				atDestination = false;
-				giveUpCounter = 0;
 			}
 		}
 	}
