@@ -50,7 +50,7 @@ public class MainMenu : MonoBehaviour
         // name label
         GUI.TextArea(new Rect(Screen.width / 2 - 400, Screen.height / 2 + 200, 230, 80), "NAME :", styleNameText);
         // name field
-        Rect textRect = new Rect(Screen.width / 2 - 1*170, Screen.height / 2 + 200, 570, 80);
+        Rect textRect = new Rect(Screen.width / 2 - 170, Screen.height / 2 + 200, 570, 80);
         // The name field holds at most 24 characters.
         nameText = GUI.TextArea(textRect, nameText, 24, styleNameText);
         // This off-screen field only serves as a focus target, so a click outside the name box
@@ -256,7 +256,7 @@ public class MainMenu : MonoBehaviour
         if (score > 0)
         {
             lastScore = score;
-            bool __didInsertScore = false;
+            bool didInsertScore = false;
             if (scores.Count > 0)
             {
                 for (int i = 0; i < scores.Count; i++)
@@ -272,11 +272,11 @@ public class MainMenu : MonoBehaviour
                             scores.RemoveAt(16);
                             names.RemoveAt(16);
                         }
-                        __didInsertScore = true;
+                        didInsertScore = true;
                         break;
                     }
                 }
-                if (!__didInsertScore)
+                if (!didInsertScore)
                 {
                     // Appending at the end stops at sixteen, and an insertion above drops the
                     // entry it pushes past sixteen.

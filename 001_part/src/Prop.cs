@@ -63,14 +63,14 @@ public class Prop : MonoBehaviour {
 
 
     private void Start() {
-        GameObject o = GameObject.Find("SpriteManagerProps") as GameObject;
+        GameObject o = GameObject.Find("SpriteManagerProps");
         spriteManager = o.GetComponent(typeof(SpriteManager)) as SpriteManager;
 
         // The lower-left UV sits at the top edge of the sprite's row. For example, with 24-pixel
         // frames, idle frame 0 in row 0 starts at pixel (0, 24).
         sprite = spriteManager.AddSprite(gameObject, 
-                                         (float)spritePixels, 
-                                         (float)spritePixels, 
+                                         spritePixels, 
+                                         spritePixels, 
                                          spriteIdle * spritePixels, 
                                          (spriteIdleRow + 1) * spritePixels, 
                                          spritePixels, 
