@@ -128,8 +128,6 @@ public class Map : MonoBehaviour {
 	}
 
 	void Update() {
-		float delta_t = Time.deltaTime;
-		
 		if (checkFrameRate) {
 			// Smoothed frames per second scaled by timeScale: 0.02 seconds smoothed at scale 1
 			// shows 50. infoText must be assigned whenever checkFrameRate is set.
@@ -142,18 +140,18 @@ public class Map : MonoBehaviour {
 	public static void DrawBeam(Vector3 start, Vector3 end) {
 		// Three trail particles per unit of horizontal distance: a 10 unit gap gives 30. A purely
 		// vertical beam gets no trail, only the beam object and the end burst.
-		int iters = (int)(Mathf.Abs(start.x - end.x) * 3.0f);
+		int numSegments = (int)(Mathf.Abs(start.x - end.x) * 3.0f);
 		instance.particlesBeam.rndVelocity = new Vector3(3, 3, 0);
-		for(int i=0; i<iters; i++) {
-			float scale = (float)i / (float)iters;
-			// The scale runs from 0 up to (iters-1)/iters, so the last trail particle sits just
-			// short of end.
-			instance.particlesBeam.transform.position = start*(1-scale) + end*scale;
+		for(int i=0; i<numSegments; i++) {
+			float fraction = (float)i / numSegments;
+			// fraction runs from 0 up to (numSegments-1)/numSegments, so the last trail particle
+			// sits just short of end.
+			instance.particlesBeam.transform.position = start*(1-fraction) + end*fraction;
 			instance.particlesBeam.Emit(1);
 		}
 		
-		Beam b = Instantiate(instance.prefabBeam) as Beam;
-		b.Setup(start, end);
+		Beam beam = Instantiate(instance.prefabBeam) as Beam;
+		beam.Setup(start, end);
 		
 		// Wider spread for the impact burst; the next call resets it to 3 before the trail.
 		instance.particlesBeam.rndVelocity = new Vector3(11, 11, 0);
@@ -296,7 +294,7 @@ public class Map : MonoBehaviour {
 			instance.AdjustPropToSavedData(prop);
 		}
 	}
-	public static void RemoveShip(Prop prop) {
+	public static void RemoveProp(Prop prop) {
 		props.Remove(prop);
 	}
 
@@ -333,19 +331,19 @@ public class Map : MonoBehaviour {
 	
 	public static void Blast(Vector3 pos, float magnitude, float force) {
 		
-		// The range is a squared distance compared with sqrMagnitude. Magnitude 300 gives 900, a
+		// radiusSquared is a squared distance compared with sqrMagnitude. Magnitude 300 gives 900, a
 		// radius of 30; the clamp at 2500 caps the radius at 50, reached from magnitude 500 up.
-		float range = Mathf.Clamp(magnitude*magnitude/100, 0, 2500);
+		float radiusSquared = Mathf.Clamp(magnitude*magnitude/100, 0, 2500);
 		
 		for(int i=0; i<props.Count; i++) {
-			Vector3 p = props[i].transform.position - pos;
+			Vector3 offset = props[i].transform.position - pos;
 			
-			float mag = p.sqrMagnitude;
+			float distanceSquared = offset.sqrMagnitude;
 			
-			if (mag < range) {
+			if (distanceSquared < radiusSquared) {
 				// The push is the offset times force, so props farther out inside the range are
 				// knocked harder, and a prop exactly at pos gets a zero vector.
-				props[i].SendMessage("Knock", p * force);
+				props[i].SendMessage("Knock", offset * force);
 			}
 		}
 	
@@ -358,36 +356,36 @@ public class Map : MonoBehaviour {
 			float startA = Random.value * Mathf.PI;
 			// Integer Random.Range excludes its max, so this starts at 2. Magnitude above 300 adds
 			// 1 and above 600 adds 2, giving 3 or 4 pieces.
-			int debri = Random.Range(2, 3);
+			int numDebri = Random.Range(2, 3);
 			if (magnitude > 300) {
 				if (magnitude > 600) {
-					debri += 2;
+					numDebri += 2;
 				} else {
-					debri += 1;
+					numDebri += 1;
 				}
 			}
 			
-			for(int i=0; i<debri; i++) {
-				// Pieces are spread evenly around the circle, 2π/debri apart from a random start
+			for(int i=0; i<numDebri; i++) {
+				// Pieces are spread evenly around the circle, 2π/numDebri apart from a random start
 				// angle.
-				Vector3 p = Math.Point3OnCircle(startA + Math.PI2/debri*i, 2);
-				GameObject pp;
+				Vector3 point = Math.Point3OnCircle(startA + Math.PI2/numDebri*i, 2);
+				GameObject debri;
 				
 				if (type == ExplosionType.GoodShip) {
 					if (Random.value < 0.5f) {
-						pp = Instantiate(instance.prefabDebriGoodShip1, pos + p*Random.value*2, Quaternion.identity) as GameObject;
+						debri = Instantiate(instance.prefabDebriGoodShip1, pos + point*Random.value*2, Quaternion.identity) as GameObject;
 					} else {
-						pp = Instantiate(instance.prefabDebriGoodShip2, pos + p*Random.value*2, Quaternion.identity) as GameObject;
+						debri = Instantiate(instance.prefabDebriGoodShip2, pos + point*Random.value*2, Quaternion.identity) as GameObject;
 					}
 				} else {
 					if (Random.value < 0.5f) {
-						pp = Instantiate(instance.prefabDebriEvilShip1, pos + p*Random.value*2, Quaternion.identity) as GameObject;
+						debri = Instantiate(instance.prefabDebriEvilShip1, pos + point*Random.value*2, Quaternion.identity) as GameObject;
 					} else {
-						pp = Instantiate(instance.prefabDebriEvilShip2, pos + p*Random.value*2, Quaternion.identity) as GameObject;
+						debri = Instantiate(instance.prefabDebriEvilShip2, pos + point*Random.value*2, Quaternion.identity) as GameObject;
 					}
 				}
 				
-				pp.SendMessage("Setup", p);
+				debri.SendMessage("Setup", point);
 			}
 			
 			instance.particlesBubblesBig.transform.position = pos;
@@ -405,18 +403,18 @@ public class Map : MonoBehaviour {
 			Blast(pos, magnitude, magnitude * 10);
 
 			// Gives 2 or 3 wisps, plus 3 when magnitude is above 500.
-			int emmits = Random.Range(2, 4);
+			int numWisps = Random.Range(2, 4);
   			
 			if (magnitude > 500) {
-				emmits += 3;
+				numWisps += 3;
 			}
 			// The wisps turn half a circle from the debris on top of their even spacing.
 			startA += Mathf.PI;
-			for(int i=0; i<emmits; i++) {
-				Vector3 p = Math.Point3OnCircle(startA + Math.PI2/emmits*i, 2);
-				GameObject pp;
-				pp = Instantiate(instance.prefabExplosionWisp, pos + p*Random.value*2, Quaternion.identity) as GameObject;
-				pp.SendMessage("Setup", p);
+			for(int i=0; i<numWisps; i++) {
+				Vector3 wispPoint = Math.Point3OnCircle(startA + Math.PI2/numWisps*i, 2);
+				GameObject wisp;
+				wisp = Instantiate(instance.prefabExplosionWisp, pos + wispPoint*Random.value*2, Quaternion.identity) as GameObject;
+				wisp.SendMessage("Setup", wispPoint);
 				
 			}
 			
@@ -681,45 +679,45 @@ public class Map : MonoBehaviour {
 			Vector3 p;
 			// Thirteen ships on a wide ring of radius 60, mostly 0.08 of a turn apart, with the
 			// fortress at 0.48.
-			float d = 60;
+			float radius = 60;
 			
-			p = Math.Point3OnCircle(startA, d);
+			p = Math.Point3OnCircle(startA, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.08f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.08f, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.16f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.16f, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.24f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.24f, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.32f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.32f, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.4f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.4f, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.48f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.48f, radius);
 			SpawnShip(ShipType.AxisBattleFortress, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.56f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.56f, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 
-			p = Math.Point3OnCircle(startA + Math.PI2*0.64f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.64f, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.72f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.72f, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.8f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.8f, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.86f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.86f, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.94f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.94f, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 			
 		}
@@ -748,33 +746,33 @@ public class Map : MonoBehaviour {
 			
 			float startA = Math.PI2 * Random.value;
 			Vector3 p;
-			float d = 24;
+			float radius = 24;
 			
-			p = Math.Point3OnCircle(startA, d);
+			p = Math.Point3OnCircle(startA, radius);
 			SpawnShip(ShipType.AxisBigBomber, pos + p );
 			
 			// The first big bomber sits nearer, at radius 24; the rest use 36, with the death star
 			// opposite it.
-			d = 36;
-			p = Math.Point3OnCircle(startA + Math.PI2*0.125f, d);
+			radius = 36;
+			p = Math.Point3OnCircle(startA + Math.PI2*0.125f, radius);
 			SpawnShip(ShipType.AxisBigBomber, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.25f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.25f, radius);
 			SpawnShip(ShipType.AxisBigBomber, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.375f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.375f, radius);
 			SpawnShip(ShipType.AxisBigBomber, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.5f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.5f, radius);
 			SpawnShip(ShipType.AxisDeathstar, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.625f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.625f, radius);
 			SpawnShip(ShipType.AxisBigBomber, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.75f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.75f, radius);
 			SpawnShip(ShipType.AxisBigBomber, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.875f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.875f, radius);
 			SpawnShip(ShipType.AxisBigBomber, pos + p );
 			
 		}
@@ -782,19 +780,19 @@ public class Map : MonoBehaviour {
 			
 			float startA = Math.PI2 * Random.value;
 			Vector3 p;
-			float d = 24;
+			float radius = 24;
 			
-			p = Math.Point3OnCircle(startA, d);
+			p = Math.Point3OnCircle(startA, radius);
 			SpawnShip(ShipType.AxisBattleFortress, pos + p );
 			
-			d = 50;
-			p = Math.Point3OnCircle(startA + Math.PI2*0.25f, d);
+			radius = 50;
+			p = Math.Point3OnCircle(startA + Math.PI2*0.25f, radius);
 			SpawnShip(ShipType.AxisBattleFortress, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.5f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.5f, radius);
 			SpawnShip(ShipType.AxisBattleFortress, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.75f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.75f, radius);
 			SpawnShip(ShipType.AxisBattleFortress, pos + p );
 			
 		}
@@ -802,45 +800,45 @@ public class Map : MonoBehaviour {
 			
 			float startA = Math.PI2 * Random.value;
 			Vector3 p;
-			float d = 50;
+			float radius = 50;
 			
-			p = Math.Point3OnCircle(startA, d);
+			p = Math.Point3OnCircle(startA, radius);
 			SpawnShip(ShipType.AxisBigBomber, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.08f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.08f, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.16f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.16f, radius);
 			SpawnShip(ShipType.AxisBattleShip, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.24f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.24f, radius);
 			SpawnShip(ShipType.AxisBigBomber, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.32f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.32f, radius);
 			SpawnShip(ShipType.AxisBattleShip, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.4f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.4f, radius);
 			SpawnShip(ShipType.AxisBigBomber, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.48f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.48f, radius);
 			SpawnShip(ShipType.AxisBattleFortress, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.56f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.56f, radius);
 			SpawnShip(ShipType.AxisBattleFortress, pos + p );
 
-			p = Math.Point3OnCircle(startA + Math.PI2*0.64f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.64f, radius);
 			SpawnShip(ShipType.AxisBattleShip, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.72f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.72f, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.8f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.8f, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.86f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.86f, radius);
 			SpawnShip(ShipType.AxisBomber, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.94f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.94f, radius);
 			SpawnShip(ShipType.AxisBomber, pos + p );
 			
 		}
@@ -848,45 +846,45 @@ public class Map : MonoBehaviour {
 			
 			float startA = Math.PI2 * Random.value;
 			Vector3 p;
-			float d = 60;
+			float radius = 60;
 			
-			p = Math.Point3OnCircle(startA, d);
+			p = Math.Point3OnCircle(startA, radius);
 			SpawnShip(ShipType.AxisBigBomber, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.08f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.08f, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.16f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.16f, radius);
 			SpawnShip(ShipType.AxisDeathstar, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.24f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.24f, radius);
 			SpawnShip(ShipType.AxisBigBomber, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.32f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.32f, radius);
 			SpawnShip(ShipType.AxisBattleShip, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.4f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.4f, radius);
 			SpawnShip(ShipType.AxisBigBomber, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.48f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.48f, radius);
 			SpawnShip(ShipType.AxisBattleFortress, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.56f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.56f, radius);
 			SpawnShip(ShipType.AxisBattleFortress, pos + p );
 
-			p = Math.Point3OnCircle(startA + Math.PI2*0.64f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.64f, radius);
 			SpawnShip(ShipType.AxisBattleShip, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.72f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.72f, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.8f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.8f, radius);
 			SpawnShip(ShipType.AxisFighter, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.86f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.86f, radius);
 			SpawnShip(ShipType.AxisBomber, pos + p );
 			
-			p = Math.Point3OnCircle(startA + Math.PI2*0.94f, d);
+			p = Math.Point3OnCircle(startA + Math.PI2*0.94f, radius);
 			SpawnShip(ShipType.AxisBomber, pos + p );
 			
 		}

@@ -222,7 +222,7 @@ public class Map : MonoBehaviour
         {
             // fraction runs from 0 up to just below 1, so the trail starts at start and never
             // quite reaches end. The end burst below covers that point.
-            fraction = (float)index / (float)numSegments;
+            fraction = (float)index / numSegments;
             instance.particlesBeam.transform.position = (start * (1 - fraction)) + (end * fraction);
             instance.particlesBeam.Emit(1);
         }
@@ -444,10 +444,7 @@ public class Map : MonoBehaviour
         }
     }
     
-    /// <summary>
-    /// Despite its name, this removes any prop from props.
-    /// </summary>
-    public static void RemoveShip(Prop prop)
+    public static void RemoveProp(Prop prop)
     {
         props.Remove(prop);
     }
@@ -493,7 +490,7 @@ public class Map : MonoBehaviour
     {
         // Radius squared is magnitude² / 100, capped at 2500. This gives an effective radius of
         // magnitude / 10, at most 50 units. Example: magnitude 400 gives 1600, a radius of 40.
-        float magnitude2 = Mathf.Clamp( (magnitude * magnitude) / ( 100.0f ), 0.0f, 2500.0f);
+        float radiusSquared = Mathf.Clamp( (magnitude * magnitude) / ( 100.0f ), 0.0f, 2500.0f);
         
         for (int i = 0; i < props.Count; i++)
         {
@@ -501,7 +498,7 @@ public class Map : MonoBehaviour
             
             float distanceSquared = direction.sqrMagnitude;
             
-            if (distanceSquared < magnitude2)
+            if (distanceSquared < radiusSquared)
             {
                 // The push grows with distance from the centre because direction is not
                 // normalised. A prop at 30 units is knocked three times harder than one at 10
