@@ -101,8 +101,6 @@ public class Character : MonoBehaviour {
 
         RaycastHit hit;
 
-        Ray guy = new Ray(transform.position, Vector3.down);
-
 
 
         // Two rays, 3.6 units either side of centre and 9 units long, keep the character grounded
@@ -297,27 +295,27 @@ public class Character : MonoBehaviour {
 	/// 6 = 7, so x = 168 at 24 px.
 	/// </summary>
 	public void Animate() {
-        int sprite = 0;
+        int face = 0;
         if (action == ActionType.Idle) {
             // Idle animation
-            sprite = spriteIdle + (frame%spriteIdleFrames);
-            this.sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(sprite * spritePixels, (spriteIdleRow + 1) * spritePixels);
+            face = spriteIdle + (frame%spriteIdleFrames);
+            sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(face * spritePixels, (spriteIdleRow + 1) * spritePixels);
         } else if (action == ActionType.Walk) {
             // Walking animations
-            sprite = spriteWalk + (frame % spriteWalkFrames);
-            this.sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(sprite * spritePixels, (spriteWalkRow + 1) * spritePixels);
+            face = spriteWalk + (frame % spriteWalkFrames);
+            sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(face * spritePixels, (spriteWalkRow + 1) * spritePixels);
         } else if (action == ActionType.Die) {
             // Dying animation
-            sprite = spriteDie + Mathf.Clamp(frame, 0, spriteDieFrames - 1);
-            this.sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(sprite * spritePixels, (spriteDieRow + 1) * spritePixels);
+            face = spriteDie + Mathf.Clamp(frame, 0, spriteDieFrames - 1);
+            sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(face * spritePixels, (spriteDieRow + 1) * spritePixels);
         } else if (action == ActionType.Jump) {
             // Jumping animations
-            sprite = spriteJump + (frame % spriteJumpFrames);
-            this.sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(sprite * spritePixels, (spriteJumpRow + 1) * spritePixels);
+            face = spriteJump + (frame % spriteJumpFrames);
+            sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(face * spritePixels, (spriteJumpRow + 1) * spritePixels);
         } else if (action == ActionType.Attack) {
             // Attack animations (these vary per position)
-            sprite = spriteAttack + (frame % spriteAttackFrames);
-            this.sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(sprite * spritePixels, (spriteAttackRow + 1) * spritePixels);
+            face = spriteAttack + (frame % spriteAttackFrames);
+            sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(face * spritePixels, (spriteAttackRow + 1) * spritePixels);
             // Now shoot some lasers!
             if (frame == 1) {
                 if (Shoot()) {
@@ -355,7 +353,6 @@ public class Character : MonoBehaviour {
         // and some upward force is added. If both hit a wall, nothing moves.
         if (action != ActionType.Jump) {
             dir = direction.normalized;
-            Ray feet = new Ray(transform.position, direction.normalized);
 
             RaycastHit hit;
 
@@ -396,7 +393,6 @@ public class Character : MonoBehaviour {
             // Same walk code, but in midair
 
             dir = direction.normalized;
-            Ray feet = new Ray(transform.position, direction.normalized);
 
             RaycastHit hit;
 
@@ -475,15 +471,15 @@ public class Character : MonoBehaviour {
 	// Shoot a raycast laser to the target, if appropriate
 	private bool Shoot() {
 		// Firstly check to see if a wall is in the way
-		RaycastHit hit, hit2;
+		RaycastHit hitPlayer, hitWall;
 
 		// Only the x axis is used: the beam is always horizontal, 1 unit above centre, and aims
 		// left or right by the sign of the target's dx.
 		float distance = Mathf.Abs(targetPosition.x - transform.position.x);
 
-		Vector3 sign = Vector3.right * Mathf.Sign(targetPosition.x - transform.position.x);
+		Vector3 direction = Vector3.right * Mathf.Sign(targetPosition.x - transform.position.x);
 
-		Ray ray = new Ray(transform.position + 1 * Vector3.up, sign);
+		Ray ray = new Ray(transform.position + 1 * Vector3.up, direction);
 
 		// 1000 means no hit. Both casts reach only 80 units, so the under-150 test below passes
 		// whenever either cast hit.
@@ -492,12 +488,12 @@ public class Character : MonoBehaviour {
 
         // The wall distance is measured to the hit point's x, the character's to the hit
         // collider's transform x. The nearer of wall and character takes the shot.
-        if (Physics.Raycast(ray, out hit2, 80.0f, groundLayer.value)) {
-            wallDistance = Mathf.Abs(hit2.point.x - transform.position.x);
+        if (Physics.Raycast(ray, out hitWall, 80.0f, groundLayer.value)) {
+            wallDistance = Mathf.Abs(hitWall.point.x - transform.position.x);
         }
 
-        if (Physics.Raycast(ray, out hit, 80.0f, playerLayer.value)) {
-            charDistance = Mathf.Abs(hit.collider.transform.position.x - transform.position.x);
+        if (Physics.Raycast(ray, out hitPlayer, 80.0f, playerLayer.value)) {
+            charDistance = Mathf.Abs(hitPlayer.collider.transform.position.x - transform.position.x);
             // Apparently there's a character here...
 		}
 
@@ -507,24 +503,24 @@ public class Character : MonoBehaviour {
 
             if (charDistance < wallDistance) {
                 // Shoot character
-                Character c = hit.collider.GetComponent(typeof(Character)) as Character;
-                if (c != null) {
-                    c.Damage(sign);
+                Character targetCharacter = hitPlayer.collider.GetComponent(typeof(Character)) as Character;
+                if (targetCharacter != null) {
+                    targetCharacter.Damage(direction);
                 }
-                Map.DrawBeam(transform.position + 1 * Vector3.up + sign, hit.point + sign * 2);
+                Map.DrawBeam(transform.position + 1 * Vector3.up + direction, hitPlayer.point + direction * 2);
             } else {
                 // Shoot prop
-                Prop p = hit2.collider.GetComponent(typeof(Prop)) as Prop;
-                if (p != null) {
-                    p.Knock(ray.direction * 60);
+                Prop prop = hitWall.collider.GetComponent(typeof(Prop)) as Prop;
+                if (prop != null) {
+                    prop.Knock(ray.direction * 60);
                 }
-                Map.DrawBeam(transform.position + 1 * Vector3.up + sign, hit2.point + sign * 2);
+                Map.DrawBeam(transform.position + 1 * Vector3.up + direction, hitWall.point + direction * 2);
             }
 
         } else {
 			Debug.Log ("Shooting " + distance + " target " + targetPosition);
             // If nothing was hit, the beam is drawn 70 units long.
-            Map.DrawBeam(transform.position + 1 * Vector3.up + sign, transform.position + 1 * Vector3.up + sign * 70);
+            Map.DrawBeam(transform.position + 1 * Vector3.up + direction, transform.position + 1 * Vector3.up + direction * 70);
         }
 
 		// Always returns true, so the shoot sound and CoolDown follow every attack.
@@ -534,7 +530,7 @@ public class Character : MonoBehaviour {
 	// Inflict damage, reverse velocity and die after a while
 	public void Damage(Vector3 direction) {
 		// The hit direction becomes the new velocity, giving a knockback. For example, Shoot
-		// passes sign, a speed of 1.
+		// passes direction, a speed of 1.
 		body.velocity = direction;
 		dead = true;
         action = ActionType.Die;
