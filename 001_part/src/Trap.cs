@@ -173,7 +173,7 @@ public class Trap : MonoBehaviour {
     
     // animate/recalc uvs
     void Animate() {
-        int frameTotal;
+        int frameX;
         if (canFire) {
             // played animation frames - cycle
             if (fireTime > 0 && !disabled) {
@@ -186,30 +186,30 @@ public class Trap : MonoBehaviour {
                 if (spriteLoop == true) {
                     // The column is the first fire frame plus the looped offset. For spriteFire 2,
                     // spriteFireFrames 2 and frame 5, the column is 3 and x = 3 * 48 = 144 pixels.
-                    frameTotal = spriteFire + (frame % spriteFireFrames);
-                    sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
+                    frameX = spriteFire + (frame % spriteFireFrames);
+                    sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow + 1) * spritePixels);
                 } else {
                     // Without looping, the column stops advancing at the last frame.
-                    frameTotal = spriteFire + Mathf.Clamp(frame, 0, spriteFireFrames - 1);
-                    sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
+                    frameX = spriteFire + Mathf.Clamp(frame, 0, spriteFireFrames - 1);
+                    sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow + 1) * spritePixels);
                 }
             } else {
                 if (switchedOn) {
                     if (spriteLoop == true) {
-                        frameTotal = spriteOn + (frame % spriteOnFrames);
-                        sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
+                        frameX = spriteOn + (frame % spriteOnFrames);
+                        sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow + 1) * spritePixels);
                     } else {
-                        frameTotal = spriteOn + Mathf.Clamp(frame, 0, spriteOnFrames - 1);
-                        sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
+                        frameX = spriteOn + Mathf.Clamp(frame, 0, spriteOnFrames - 1);
+                        sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow + 1) * spritePixels);
                     }
                 } else {
                     if (spriteLoop == true) {
-                        frameTotal = spriteOff + (frame % spriteOffFrames);
-                        sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
+                        frameX = spriteOff + (frame % spriteOffFrames);
+                        sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow + 1) * spritePixels);
                         
                     } else {
-                        frameTotal = spriteOff + Mathf.Clamp(frame, 0, spriteOffFrames - 1);
-                        sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
+                        frameX = spriteOff + Mathf.Clamp(frame, 0, spriteOffFrames - 1);
+                        sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow + 1) * spritePixels);
                         
                     }
 
@@ -225,20 +225,20 @@ public class Trap : MonoBehaviour {
                     }
                 }
                 if (spriteLoop == true) {
-                    frameTotal = spriteOn + (frame % spriteOnFrames);
-                    sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
+                    frameX = spriteOn + (frame % spriteOnFrames);
+                    sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow + 1) * spritePixels);
                 } else {
-                    frameTotal = spriteOn + Mathf.Clamp(frame, 0, spriteOnFrames - 1);
-                    sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
+                    frameX = spriteOn + Mathf.Clamp(frame, 0, spriteOnFrames - 1);
+                    sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow + 1) * spritePixels);
                 }
             } else {
                 if (spriteLoop == true) {
-                    frameTotal = spriteOff + (frame % spriteOffFrames);
-                    sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
+                    frameX = spriteOff + (frame % spriteOffFrames);
+                    sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow + 1) * spritePixels);
                     
                 } else {
-                    frameTotal = spriteOff + Mathf.Clamp(frame, 0, spriteOffFrames - 1);
-                    sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameTotal * spritePixels, (spriteRow + 1) * spritePixels);
+                    frameX = spriteOff + Mathf.Clamp(frame, 0, spriteOffFrames - 1);
+                    sprite.lowerLeftUV = spriteManager.PixelCoordToUVCoord(frameX * spritePixels, (spriteRow + 1) * spritePixels);
                     
                 }
             }
@@ -250,63 +250,62 @@ public class Trap : MonoBehaviour {
         Sound.PlaySound(SoundType.Shoot, 0.6f);
         // Timed from the shot itself, this sets how long before the next firing check can pass.
         fireTime = 0.6f;
-        RaycastHit hit;
-        RaycastHit hit2;
+        RaycastHit hitPlayer;
+        RaycastHit hitBlock;
         
         
-        Vector3 direction = fireDirection;
-        Ray ray = new Ray(transform.position + firePoint, direction);
+        Ray ray = new Ray(transform.position + firePoint, fireDirection);
         
-        float distance = 1000;
-        float dGround = 1000;
-        if (Physics.Raycast(ray, out hit2, 200, groundLayer)) {
+        float playerDistance = 1000;
+        float blockDistance = 1000;
+        if (Physics.Raycast(ray, out hitBlock, 200, groundLayer)) {
             // Both distances are horizontal gaps between the hit collider's transform and the
             // trap, not ray lengths. Because the rays stop at 200, 1000 is left to mean nothing
             // was hit.
-            dGround = Mathf.Abs(hit2.collider.transform.position.x - transform.position.x);
+            blockDistance = Mathf.Abs(hitBlock.collider.transform.position.x - transform.position.x);
         }
 
-        if (Physics.Raycast(ray, out hit, 200, playerLayer)) {
-            distance = Mathf.Abs(hit.collider.transform.position.x - transform.position.x);
+        if (Physics.Raycast(ray, out hitPlayer, 200, playerLayer)) {
+            playerDistance = Mathf.Abs(hitPlayer.collider.transform.position.x - transform.position.x);
         }
 
-        if (distance < 200 || dGround < 200) {
+        if (playerDistance < 200 || blockDistance < 200) {
             // A tie goes to the ground branch.
-            if (distance < dGround) {
-                Collider collider = hit.collider;
-                Character o = collider.GetComponent(typeof(Character)) as Character;
-                if (o != null) {
-                   o.Damage(direction);
+            if (playerDistance < blockDistance) {
+                Collider collider = hitPlayer.collider;
+                Character c = collider.GetComponent(typeof(Character)) as Character;
+                if (c != null) {
+                   c.Damage(fireDirection);
                 }
 
                 // With the target cleared, no further shots happen until ActivateTurret supplies a
                 // new one.
-                if (o == target) {
+                if (c == target) {
                     target = null;
                     // a bit drastic, but less code required
                 }
 
                 // The beam is drawn 2 units past the hit point.
-                Map.DrawBeam(transform.position + firePoint, hit.point + direction * 2);
+                Map.DrawBeam(transform.position + firePoint, hitPlayer.point + fireDirection * 2);
             } else {
-                Collider collider = hit2.collider;
-                Prop o = collider.GetComponent(typeof(Prop)) as Prop;
-                if (o != null) {
+                Collider collider = hitBlock.collider;
+                Prop p = collider.GetComponent(typeof(Prop)) as Prop;
+                if (p != null) {
                     // Props on the ground layer are pushed by 60 times the normalized beam
                     // direction. Traps on that layer are damaged and so disabled.
-                    o.Knock(ray.direction * 60);
+                    p.Knock(ray.direction * 60);
                 }
                 Trap t = collider.GetComponent(typeof(Trap)) as Trap;
                 if (t != null) {
-                    t.Damage(direction);
+                    t.Damage(fireDirection);
                 }
 
 
-                Map.DrawBeam(transform.position + firePoint, hit2.point + direction * 2);
+                Map.DrawBeam(transform.position + firePoint, hitBlock.point + fireDirection * 2);
             }
         } else {
             // When nothing is hit within 200, the beam is drawn 150 units long.
-            Map.DrawBeam(transform.position + firePoint, transform.position + firePoint + direction * 150);
+            Map.DrawBeam(transform.position + firePoint, transform.position + firePoint + fireDirection * 150);
             
         }
 
