@@ -232,9 +232,9 @@ MonoBehaviour {
 			p.SendMessage("Knock", (-playerCharacter.transform.position + p.transform.position).normalized * 90);
 		} else if(commandString.ToLower().Contains("swap")){
 			// The player's new z is forced to 0, while the object keeps its own z.
-			Vector3 temp = new Vector3(p.transform.position.x, p.transform.position.y, 0);
+			Vector3 targetPosition = new Vector3(p.transform.position.x, p.transform.position.y, 0);
 			p.transform.position = new Vector3(playerCharacter.transform.position.x, playerCharacter.transform.position.y, p.transform.position.z);
-			playerCharacter.transform.position = temp;
+			playerCharacter.transform.position = targetPosition;
 			Map.Electric(p.transform.position, 40);
 			Map.Electric(playerCharacter.transform.position, 40);
 		} else if(commandString.ToLower().Contains("attack")){
@@ -244,16 +244,17 @@ MonoBehaviour {
 			p.SendMessage("Attack", p.transform.position + towards * 50);
 		} else if(commandString.ToLower().Contains("burn")){
 			// Targets named with "potplant" get one fire at their centre. Others get two fires at
-			// angles r and r+π, half a turn apart. Fires are parented so they follow the target.
+			// angles randomAngle and randomAngle+π, half a turn apart. Fires are parented so they
+			// follow the target.
 			if(p.name.ToLower().Contains("potplant")){
 				Fire f = Instantiate(prefabFire, p.transform.position, Quaternion.identity) as Fire;
 				f.time = 3 + Random.value * 2;
 				f.transform.parent = p.transform;
 			} else {
-				float r = Random.value * 4;
+				float randomAngle = Random.value * 4;
 				for(int i = 0; i < 2; i++){
-					Vector3 pos = Math.Point3OnCircle(r + i * Mathf.PI, 4);
-					Fire f = Instantiate(prefabFire, p.transform.position + pos, Quaternion.identity) as Fire;
+					Vector3 offset = Math.Point3OnCircle(randomAngle + i * Mathf.PI, 4);
+					Fire f = Instantiate(prefabFire, p.transform.position + offset, Quaternion.identity) as Fire;
 					f.time = 3 + Random.value * 2;
 					f.transform.parent = p.transform;
 				}
@@ -541,7 +542,6 @@ MonoBehaviour {
 		disabledButton = null;
 		overButton = null;
 		downButton = null;
-		disabledButton = null;
 	}
 	
 	private void DisplayTooltipText(ButtonType type, bool enabled){
