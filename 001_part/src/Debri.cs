@@ -17,7 +17,7 @@ public class Debri : MonoBehaviour {
     public int spriteFrames = 3;
     public float frameRate = 0.066f;
 
-    private float a = 0.0f;
+    private float angle = 0.0f;
     private float angularVelocity = 90.0f;         // in degrees per second
 
     private Vector3 velocity;
@@ -42,8 +42,8 @@ public class Debri : MonoBehaviour {
         }
 
 
-        a += angularVelocity * dt;
-        transform.eulerAngles = new Vector3(0, 0, a);
+        angle += angularVelocity * dt;
+        transform.eulerAngles = new Vector3(0, 0, angle);
         transform.position += velocity * dt; 
 
         // Each frame keeps 1 - dt of the velocity.
@@ -82,7 +82,7 @@ public class Debri : MonoBehaviour {
 
             // Spin ranges from -180 to 180 degrees per second, from a random start angle.
             angularVelocity = (Random.value * 360.0f) - 180.0f;
-            a = Random.value * 360.0f;
+            angle = Random.value * 360.0f;
 
             this.spriteManager = spriteManager;
             // Fixed 16-pixel frames. Row 7 starts at pixel y 128.

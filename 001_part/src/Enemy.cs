@@ -14,8 +14,8 @@ public class Enemy : MonoBehaviour
     private void Awake() {
         character = gameObject.GetComponent(typeof(Character)) as Character;
 
-		GameObject o = GameObject.Find("PlayerCharacter");
-		playerCharacter = o.GetComponent(typeof(Character)) as Character;
+		GameObject player = GameObject.Find("PlayerCharacter");
+		playerCharacter = player.GetComponent(typeof(Character)) as Character;
 
         targetX = startX = transform.position.x;
     }

@@ -19,12 +19,12 @@ public class Fire : MonoBehaviour {
 
 
     private void Start() {
-        GameObject o = GameObject.Find("SpriteManagerProps") as GameObject;
-        spriteManager = o.GetComponent(typeof(SpriteManager)) as SpriteManager;
+        GameObject spriteManagerGO = GameObject.Find("SpriteManagerProps");
+        spriteManager = spriteManagerGO.GetComponent(typeof(SpriteManager)) as SpriteManager;
 
         // The quad is spriteSize wide but samples a spritePixels square, so a 48-pixel frame is
         // drawn at 32.
-        sprite = spriteManager.AddSprite(gameObject, (float)spriteSize, (float)spriteSize, 
+        sprite = spriteManager.AddSprite(gameObject, spriteSize, spriteSize, 
             spriteStart * spritePixels, 
             (spriteRow + 1) * spritePixels, 
             spritePixels, spritePixels, false);

@@ -76,8 +76,8 @@ public class Sound : MonoBehaviour
 
 				// Stored 1 means muted, stored 2 means on; an unset key reads 0 and leaves sound
 				// on.
-				int indestructibleSoundExists = PlayerPrefs.GetInt("soundon");
-				if (indestructibleSoundExists == 1)
+				int soundOnInt = PlayerPrefs.GetInt("soundon");
+				if (soundOnInt == 1)
 				{
 					soundOn = false;
 				}
